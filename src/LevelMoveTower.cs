@@ -1,0 +1,308 @@
+using UnityEngine;
+
+/// <summary>
+/// Tower level where the goal is to carry the tower right until it reaches winPlane2.
+/// </summary>
+public class LevelMoveTower : Level
+{
+    #region fields
+    public GameObject mainGameZone;
+    public float fadeWhiteSpeed;
+    public BalancedBlock tower;
+    public BalancedBlock baseTower;
+    public WindByTriangle wind;
+    public GameObject winPlane2;
+    protected GameZone tapZone;
+    
+    protected bool isTapped;
+    public int windMaxSameDirect = 3;
+    protected float windBaseDelay;
+    protected float windBaseDuration;
+    public float windDelay;
+    public float windDuration;
+    public float windPower;
+    private int sameDirect;
+    private float cameraMoveTo;
+    public Transform anchorsTower;
+    public Transform anchorsBase;
+    private bool isFirstTapAction;
+    public GameObject[] cameraFolowPlanes;
+    #endregion
+    
+    private void Start()
+    {
+        powerDirect = Random.Range(0, 2) == 0 ? 1 : -1;
+        windBaseDelay = windDelay;
+        windBaseDuration = windDuration;
+
+        switch (taskType)
+        {
+            case TaskType.TASK_TIME:
+                Singleton<GUIController>.Instance.gameMenu.scoreText.gameObject.SetActive(false);
+                Singleton<GUIController>.Instance.gameMenu.timeText.gameObject.SetActive(true);
+                progress = limit;
+                this.AddTime(0);
+                break;
+            case TaskType.TASK_SCORE:
+                Singleton<GUIController>.Instance.gameMenu.scoreText.gameObject.SetActive(true);
+                Singleton<GUIController>.Instance.gameMenu.timeText.gameObject.SetActive(false);
+                progress = 0;
+                this.AddScore(0);
+                break;
+        }
+
+        this.gameZones.Clear();
+        foreach (Transform t in mainGameZone.transform)
+        {
+            if (t.CompareTag("GameZone"))
+            {
+                this.gameZones.Add(t.GetComponent<GameZone>());
+            }
+        }
+
+        Physics2D.gravity = new Vector2(0, -9.8f);
+
+        this.tower.towerJoint.enabled = false;
+
+        this.CameraToCenter();
+    }
+    
+    public void CameraToCenter()
+    {
+        this.cameraMoveTo = 0;
+        Vector3 currPos = Camera.main.transform.position;
+        currPos.x = cameraMoveTo;
+        Camera.main.transform.position = currPos;
+    }
+    
+    public override void WinGameEnd()
+    {
+        this.CameraToCenter();
+    }
+    
+    public override void LoseGameEnd()
+    {
+        this.CameraToCenter();
+    }
+    
+    int powerDirect = -1;
+    public void MakeWind()
+    {
+        float power = Random.Range(windPower * 0.5f, windPower);
+
+        // After a +1 gust the next one is always -1, so positive gusts never come twice in a row.
+        if (powerDirect == 1)
+        {
+            powerDirect = -1;
+        }
+        else
+        {
+            int nextDirect = Random.Range(0, 2) == 0 ? 1 : -1;
+            if (nextDirect == powerDirect)
+            {
+                ++sameDirect;
+            }
+            else
+            {
+                sameDirect = 0;
+            }
+            
+            if (sameDirect >= windMaxSameDirect)
+            {
+                powerDirect = -powerDirect;
+                sameDirect = 0;
+            }
+            else
+            {
+                powerDirect = nextDirect;
+            }
+        }
+        
+        power *= powerDirect;
+        // Repeats weaken the gust. For example, power 8 on the first repeat (sameDirect 1) becomes
+        // 8/2 = 4.
+        power /= sameDirect + 1;
+
+        if (powerDirect == 1)
+        {
+            // Positive gusts are made 25% stronger after the repeat division.
+            power *= 1.25f;
+        }
+
+        wind.MakeWind(power, windDuration);
+
+        windDelay = windBaseDelay + Random.Range(-windBaseDelay * 0.1f, windBaseDelay * 0.1f);
+        windDuration = windBaseDuration + Random.Range(-windBaseDuration * 0.1f, windBaseDuration * 0.1f);
+
+        this.Invoke("MakeWind", windDelay);
+    }
+    
+    protected Vector2 tmpWindForce = new Vector2(0, 0);
+    #region Update
+    void Update()
+    {
+        if (Singleton<GameController>.Instance.gameState != GameController.GameState.Play)
+        {
+            return;
+        }
+
+        if (!this.isFirstZoneTapped)
+        {
+            if (Input.GetMouseButtonDown(0))
+            {
+                GameZone zone = Singleton<TapController>.Instance.GetHitZoneBlack();
+                if (zone != null)
+                {
+                    this.isFirstZoneTapped = true;
+                }
+            }
+        }
+        else
+        {
+            if(!isFirstTapAction)
+            {
+                this.isFirstTapAction = true;
+                // The wind starts once, 0.5 s after the first tap that hits a zone.
+                this.Invoke("MakeWind", 0.5f);
+            }
+            
+
+            switch (this.taskType)
+            {
+                case TaskType.TASK_TIME:
+                    AddTime(-Time.deltaTime);
+                    break;
+                case TaskType.TASK_SCORE:
+                    // The score is the tower's x divided by 10 and truncated toward zero. For
+                    // example, x 57 gives 5 and x -57 gives -5.
+                    this.progress = (int)(this.tower.transform.position.x / 10);
+                    Singleton<GUIController>.Instance.gameMenu.SetScore(this.progress.GetValue());
+                    break;
+            }
+
+            // Loss means the highest top edge of all zones has dropped below winPlane.
+            float lowesZone = -100;
+            foreach (GameZone zone in this.gameZones)
+            {
+                float zTest = zone.GetTmpPos().y + zone.GetBound().size.y / 2;
+                if (zTest >= lowesZone)
+                {
+                    lowesZone = zTest;
+                }
+            }
+    
+            if (lowesZone < winPlane.transform.position.y)
+            {
+                LoseGame();
+            }
+
+            // Wins as soon as the tower's x reaches winPlane2.
+            if (this.tower.transform.position.x >= this.winPlane2.transform.position.x)
+            {
+                this.WinGame();
+            }
+        }
+        
+        // The gust, scaled ×10, is applied at the tower's x and winPlane's height every Play
+        // frame.
+        tmpWindForce.x = this.wind.currPower * 10;
+        Vector3 forcePoint = this.tower.transform.position;
+        forcePoint.y = winPlane.transform.position.y;
+        this.tower.GetRigidbody2D().AddForceAtPosition((Vector2)tmpWindForce, forcePoint);
+        
+        if (Input.GetMouseButtonDown(0))
+        {
+            if (!this.isTapped)
+            {
+                this.isTapped = true;
+                
+                this.tapZone = Singleton<TapController>.Instance.GetHitZoneBlack();
+                
+                // The joint engages only for a tap on a zone while the tower is not flagged
+                // foreferUnJoint.
+                if (this.tapZone != null && this.tower.foreferUnJoint == false)
+                {
+                    this.tower.towerJoint.enabled = true;
+                }
+            }
+        }
+        else if (this.isTapped && !Input.GetMouseButtonUp(0))
+        {
+            if (this.tapZone != null)
+            {
+                // While held, only the dragged zone's x follows the tap.
+                Vector3 tmpPos = this.tapZone.transform.position;
+                tmpPos.x = Singleton<TapController>.Instance.GetTapInSceneCoord().x;
+                this.tapZone.transform.position = tmpPos;
+            }
+        }
+        else if (Input.GetMouseButtonUp(0))
+        {
+            this.isTapped = false;
+            if (this.tapZone != null)
+            {
+                cameraMoveTo = this.tapZone.transform.position.x;
+                this.tower.towerJoint.enabled = false;
+            }
+            this.tapZone = null;
+        }
+        
+        // The joint drops if the anchors separate by more than 5 down, more than half the base
+        // width plus 5 sideways, or more than 20 overall.
+        if (this.anchorsTower.position.y < this.anchorsBase.position.y - 5.0f)
+        {
+            this.tower.towerJoint.enabled = false;
+        }
+        else if (Mathf.Abs(this.anchorsTower.position.x - this.anchorsBase.position.x) > (this.baseTower.GetBound().size.x / 2 + 5.0f))
+        {
+            this.tower.towerJoint.enabled = false;
+        }
+        else if(Vector3.Distance(this.anchorsTower.position, this.anchorsBase.position) > 20)
+        {
+            this.tower.towerJoint.enabled = false;
+        }
+        
+        Vector3 campPos = Camera.main.transform.position;
+        // The camera eases 10% of the remaining distance per frame.
+        campPos.x = Mathf.Lerp(campPos.x, cameraMoveTo, 0.1f);
+        
+        Camera.main.transform.position = campPos;
+        
+        foreach (GameObject plane in this.cameraFolowPlanes)
+        {
+            Vector3 tmpPosPlane = plane.transform.position;
+            tmpPosPlane.x = campPos.x;
+            plane.transform.position = tmpPosPlane;
+        }
+        
+        fadeWhiteFactor = Mathf.Clamp(fadeWhiteFactor, 0, 0.92f);
+        if (boundBack != null)
+        {
+            boundBack.SetFadeFactor(fadeWhiteFactor);
+        }
+    
+        if (fadeWhiteFactor == 1)
+        {
+			LoseGame();
+        }
+		else
+		{
+			switch (this.taskType)
+			{
+				case TaskType.TASK_TIME:
+					if (progress.GetValue () <= 0)
+					{
+						this.WinGame ();
+					}
+					break;
+				case TaskType.TASK_SCORE:
+                    if (progress.GetValue() >= limit)
+					{
+						WinGame();
+					}
+					break;
+			}
+		}
+	}
+    #endregion
+}

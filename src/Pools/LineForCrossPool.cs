@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Pools
+{
+    public class LineForCrossPool : PoolObject<LineMove>
+    {
+
+    }
+}
