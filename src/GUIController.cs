@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts;
 using System;
 using AppodealAds.Unity.Api;
 using AppodealAds.Unity.Common;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Analytics.Experimental;
 using Assets.Scripts.Network;
 using System.Collections.Generic;
-using Assets.Scripts.Common;
 
 public class GameController : Singleton<GameController>
 {

@@ -26,7 +26,7 @@ public class HoldInCircle : Taps
 					if(level.hitGameZone != null)
 					{
 						tappedZone = level.hitGameZone;
-						if(tappedZone.zoneType == GameZone.ZoneType.TAP)
+						if(tappedZone.zoneType == GameZone.ZoneType.ZONE_BLACK_CIRCLE)
 							OnTap();
 						else
 							level.hitGameZone.OnTap();
@@ -46,18 +46,18 @@ public class HoldInCircle : Taps
             {
                 level.hitGameZone = Singleton<TapController>.Instance.GetHitZoneBlack();
                 // Moving off TAP zones stops counting until the pointer is back over one.
-                if (level.hitGameZone == null || level.hitGameZone.zoneType != GameZone.ZoneType.TAP)
+                if (level.hitGameZone == null || level.hitGameZone.zoneType != GameZone.ZoneType.ZONE_BLACK_CIRCLE)
                 {
                     isAddProgress = false;
 					OnMoveToBad();
                 }
 
-                if (level.hitGameZone != null && level.hitGameZone.zoneType == GameZone.ZoneType.TAP)
+                if (level.hitGameZone != null && level.hitGameZone.zoneType == GameZone.ZoneType.ZONE_BLACK_CIRCLE)
 					isAddProgress = true;
 
 				if(isAddProgress)
 					OnMove();
-				else if(level.hitGameZone != null && level.hitGameZone.zoneType != GameZone.ZoneType.TAP)
+				else if(level.hitGameZone != null && level.hitGameZone.zoneType != GameZone.ZoneType.ZONE_BLACK_CIRCLE)
 					level.hitGameZone.OnTap();
             }
             else
@@ -73,7 +73,7 @@ public class HoldInCircle : Taps
 			{
                 OnRelease();
 				level.hitGameZone = Singleton<TapController>.Instance.GetHitZoneBlack();
-				if (level.hitGameZone != null && level.hitGameZone.zoneType != GameZone.ZoneType.TAP)
+				if (level.hitGameZone != null && level.hitGameZone.zoneType != GameZone.ZoneType.ZONE_BLACK_CIRCLE)
 					level.hitGameZone.OnRelease();
             }
 			else

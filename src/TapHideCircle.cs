@@ -26,7 +26,7 @@ public class TapHideCircle : Taps
 					if(level.hitGameZone != null)
 					{
 						tappedZone = level.hitGameZone;
-						if(tappedZone.zoneType == GameZone.ZoneType.TAP)
+						if(tappedZone.zoneType == GameZone.ZoneType.ZONE_BLACK_CIRCLE)
 							OnTap();
 						else
 							level.hitGameZone.OnTap();
@@ -45,7 +45,7 @@ public class TapHideCircle : Taps
             if (hitZone == null)
             {
                 level.hitGameZone = Singleton<TapController>.Instance.GetHitZoneBlack();
-                if (level.hitGameZone == null || level.hitGameZone.zoneType != GameZone.ZoneType.TAP)
+                if (level.hitGameZone == null || level.hitGameZone.zoneType != GameZone.ZoneType.ZONE_BLACK_CIRCLE)
                 {
                     isAddProgress = false;
 					OnMoveToBad();
@@ -55,7 +55,7 @@ public class TapHideCircle : Taps
 				// is empty, runs only until the first bad move.
 				if(isAddProgress)
 					OnMove();
-				else if(level.hitGameZone != null && level.hitGameZone.zoneType != GameZone.ZoneType.TAP)
+				else if(level.hitGameZone != null && level.hitGameZone.zoneType != GameZone.ZoneType.ZONE_BLACK_CIRCLE)
 					level.hitGameZone.OnTap();
             }
             else
@@ -71,7 +71,7 @@ public class TapHideCircle : Taps
 			{
                 OnRelease();
 				level.hitGameZone = Singleton<TapController>.Instance.GetHitZoneBlack();
-				if (level.hitGameZone != null && level.hitGameZone.zoneType != GameZone.ZoneType.TAP)
+				if (level.hitGameZone != null && level.hitGameZone.zoneType != GameZone.ZoneType.ZONE_BLACK_CIRCLE)
 					level.hitGameZone.OnRelease();
             }
 			else

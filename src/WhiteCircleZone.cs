@@ -156,7 +156,7 @@ public class WhiteCircleZone : BlackCircleZone {
 		// Each black circle closer than 20 units pushes the point 20 units directly away from it;
 		// a later push can bring it near an earlier circle again.
 		foreach(GameZone item in parentLvl.gameZones) {
-			if(item.zoneType == GameZone.Zones.ZONE_CIRCLE_BLACK) {
+			if(item.zoneType == GameZone.ZoneType.ZONE_BLACK_CIRCLE) {
 				Vector3 posItem = item.transform.position;
 				Vector3 resultVect = nextPos - posItem;
 				if(resultVect.magnitude < 20f) {
