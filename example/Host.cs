@@ -27,6 +27,8 @@ public class Host
 	public static void Main(string[] args)
 	{
 		TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+		// The same seed each start, so a command file plays the same way every time.
+		UnityEngine.Random.InitState(1);
 		Host host = new Host(Console.Out);
 		host.output.WriteLine("Commands: wait S | tap X Y | tap NAME | press, drag X Y or NAME | release | tilt X Y | send NAME METHOD [ARG] | pause [S] | resume | show | quit");
 		host.Show();
@@ -161,6 +163,8 @@ public class Host
 		if (words.Length < 3)
 			throw new HostException("Use: send NAME METHOD [ARG]");
 		GameObject target = Find(words[1]);
+		if (!target.activeInHierarchy)
+			throw new HostException("'" + words[1] + "' is not active.");
 		if (words.Length == 3)
 		{
 			target.SendMessage(words[2]);

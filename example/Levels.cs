@@ -14,6 +14,20 @@ public static partial class Levels
 		return new Level[]
 		{
 			HoldCircle(prefabs),
+			TapCircles(prefabs),
+			SavedCircles(prefabs),
+			CountTaps6(prefabs),
+			CountTaps7(prefabs),
+			CountTaps10(prefabs),
+			CirclesOverLine(prefabs),
+			JumpBlocks(prefabs),
+			BlockTower(prefabs),
+			KnockBlocks(prefabs),
+			BalanceTower(prefabs),
+			MoveTower(prefabs),
+			CrossCenter(prefabs),
+			ClosingWalls(prefabs),
+			MirrorCircle(prefabs),
 		};
 	}
 
