@@ -254,12 +254,15 @@ public class Host
 	static string Describe(Transform node)
 	{
 		StringBuilder text = new StringBuilder();
-		foreach (Text label in node.GetComponentsInChildren<Text>(false))
+		foreach (Transform child in node.GetComponentsInChildren<Transform>(false))
 		{
-			if (label.GetComponent<Button>() != null)
-				text.Append("\n  [" + label.name + (label.GetComponent<Button>().interactable ? "" : ", off") + "] " + label.text.Replace("\n", " / "));
-			else if (!string.IsNullOrEmpty(label.text))
-				text.Append("\n  " + label.name + ": " + label.text.Replace("\n", " / "));
+			Button button = child.GetComponent<Button>();
+			Text label = child.GetComponent<Text>();
+			string shown = label == null ? "" : label.text.Replace("\n", " / ");
+			if (button != null)
+				text.Append("\n  [" + child.name + (button.interactable ? "" : ", off") + "] " + shown);
+			else if (shown.Length > 0)
+				text.Append("\n  " + child.name + ": " + shown);
 		}
 		return text.ToString();
 	}

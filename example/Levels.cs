@@ -60,6 +60,8 @@ public static partial class Levels
 		GameObject back = Scene.Node("BoundBack", node.transform);
 		back.AddComponent<SpriteRenderer>();
 		level.boundBack = back.AddComponent<BoundBack>();
+		// Serialized in a scene; Level.Awake fades it before BoundBack.Awake runs.
+		typeof(BoundBack).GetField("_renderer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(level.boundBack, back.GetComponent<SpriteRenderer>());
 		level.boundBack.fadeRender = new SpriteRenderer[0];
 		return level;
 	}

@@ -71,6 +71,11 @@ public static class Scene
 
 		// Main menu and its level panel.
 		MainMenu mainMenu = gui.mainMenu = Ui("MainMenu", canvas).gameObject.AddComponent<MainMenu>();
+		Ui("MenuBack", mainMenu.transform).gameObject.AddComponent<Image>().gameObject.AddComponent<SkinColor>();
+		Text title = Label(mainMenu.transform, "MenuTitle", null);
+		title.text = "MENU_TITLE";
+		title.gameObject.AddComponent<LocalTextWrap>();
+		title.gameObject.AddComponent<SkinColor>().skinColorType = SkinColor.SkinColorType.SKIN_WHITE;
 		mainMenu.playBtn = Btn(mainMenu.transform, "PlayButton", "MENU_PLAY", mainMenu, "OnPlayPress");
 		Btn(mainMenu.transform, "LevelsButton", "MENU_LEVELS", mainMenu, "ShowLvlPanel");
 		Btn(mainMenu.transform, "MenuRateButton", "MENU_RATE", gui, "OnRate");
@@ -138,7 +143,7 @@ public static class Scene
 		win.cleanCarmaStrings = new string[] { "CLEAN_KARMA_1", "CLEAN_KARMA_2", "CLEAN_KARMA_3" };
 		win.karmaStrings = new string[] { "KARMA_1", "KARMA_2", "KARMA_3" };
 		win.karmaLines = new Text[] { Label(w, "KarmaLine0", null), Label(w, "KarmaLine1", null), Label(w, "KarmaLine2", null) };
-		Transform winPets = Ui("WinPets", win.BadKarmaHolder.transform);
+		Transform winPets = Ui("WinPets", w);
 		win.favorites = new FavoriteHolder[5];
 		for (int i = 0; i < win.favorites.Length; i++)
 			win.favorites[i] = Holder(winPets, "WinPet" + i, 0, favoritePrefabs, deadColor);

@@ -228,7 +228,7 @@ public class CHipDataSender : MonoBehaviour
 
     public string ScreenShotName()
     {
-        return Application.persistentDataPath + "screen.png";
+        return Application.persistentDataPath + "/screen.png";
     }
 
     public Texture2D GetScreenshot(bool newScreenTex)

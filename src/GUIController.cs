@@ -37,6 +37,8 @@ public class GUIController : Singleton<GUIController>
 
 	public override void AfterInitInstance()
     {
+        GPGManager.authenticationSucceededEvent += authenticationSucceededEvent;
+        GPGManager.authenticationFailedEvent += authenticationFailedEvent;
         mainMenu.HideLvlPanel();
         SetMainMenuActive();
         // GPlaySignBefore is written as 1 only after a successful sign-in. Later launches then try
@@ -176,6 +178,7 @@ public class GUIController : Singleton<GUIController>
         mAuthenticating = true;
         afterAuntificate = _afterAuntificate;
         isAunteficateGPS = true;
+        GPGManager.authenticate();
     }
 
     void authenticationSucceededEvent(string param)

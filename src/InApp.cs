@@ -35,6 +35,10 @@ public class InApp :Singleton<InApp>
     {
         // Always the Android list, whatever the platform.
         crossProductIds = androidSkus;
+        foreach (string productId in crossProductIds)
+        {
+            AndroidInAppPurchaseManager.Client.AddProduct(productId);
+        }
     }
 
     void Awake()

@@ -13,6 +13,8 @@ public class MainMenu : MonoBehaviour {
 	public LevelInfo levelInfo;
 
 	#endregion
+	private bool isLvlPanelFilled;
+
 	public void MakeMainMenu() {
 		GameController.Instance.UpdateSkin();
 	}
@@ -25,6 +27,26 @@ public class MainMenu : MonoBehaviour {
 	public void ShowLvlPanel() {
 		levelPanel.gameObject.SetActive(true);
 		playBtn.gameObject.SetActive(false);
+		FillLvlPanel();
+	}
+
+	/// <summary>
+	/// One LevelInfo per level prefab, the first being levelInfo itself, a row of lvlInfoSize and
+	/// lvlInfoShift apart.
+	/// </summary>
+	private void FillLvlPanel() {
+		if(isLvlPanelFilled) {
+			return;
+		}
+		isLvlPanelFilled = true;
+		Level[] levels = GameController.Instance.lvlPrefabs;
+		for(int i = 0; i < levels.Length; i++) {
+			LevelInfo info = i == 0 ? levelInfo : Instantiate(levelInfo);
+			info.name = "LevelInfo" + i;
+			info.transform.SetParent(levelPanel, false);
+			info.SetInfo(levels[i], i);
+			info.rectTransfrorm.anchoredPosition = new Vector2(0, -i * (GUIController.lvlInfoSize + GUIController.lvlInfoShift));
+		}
 	}
 
 	public void OnPlayPress() {

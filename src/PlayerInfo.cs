@@ -50,12 +50,26 @@ public class PlayerInfo : Singleton<PlayerInfo>
 		}
 		public void Serialize()
 		{
-
+			totalKill.SerializeStr("totalKill");
+			foreach (KeyValuePair<int, LevelStatistic> p in lvlStats)
+			{
+				p.Value.rounds.SerializeStr("lvlRounds" + p.Key);
+				p.Value.favoritesOnComplited.SerializeStr("lvlFavorites" + p.Key);
+				p.Value.time.SerializeStr("lvlTime" + p.Key);
+				((BoolEnc)p.Value.isPlayed).SerializeStr("lvlPlayed" + p.Key);
+			}
 		}
 
 		public void DeSerialize()
 		{
-			
+			totalKill = IntEnc.DeSerializeFromStr("totalKill", 0);
+			foreach (KeyValuePair<int, LevelStatistic> p in lvlStats)
+			{
+				p.Value.rounds = IntEnc.DeSerializeFromStr("lvlRounds" + p.Key, 0);
+				p.Value.favoritesOnComplited = IntEnc.DeSerializeFromStr("lvlFavorites" + p.Key, 0);
+				p.Value.time = FloatEnc.DeSerializeFromStr("lvlTime" + p.Key, 0f);
+				p.Value.isPlayed = BoolEnc.DeSerializeFromStr("lvlPlayed" + p.Key, false);
+			}
 		}
 	}
 

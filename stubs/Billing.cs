@@ -79,12 +79,16 @@ public class AndroidInAppPurchaseManager
 
 	public void RetrieveProducDetails()
 	{
+		// Plain details for the products handed without them.
 		foreach (var p in Inventory.Products)
 		{
-			p.Title = p.SKU;
-			p.PriceAmountMicros = 990000;
-			p.LocalizedPrice = "$0.99";
-			p.PriceCurrencyCode = "USD";
+			if (p.Title == null)
+			{
+				p.Title = p.SKU;
+				p.PriceAmountMicros = 990000;
+				p.LocalizedPrice = "$0.99";
+				p.PriceCurrencyCode = "USD";
+			}
 		}
 		Log("RetrieveProducDetails: " + Inventory.Products.Count + " products, " + Inventory.Purchases.Count + " purchases");
 		Raise(ActionRetrieveProducsFinished, new BillingResult(0, "Inventory refresh successful."));

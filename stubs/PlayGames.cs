@@ -11,6 +11,13 @@ public static class GPGManager
 	public static event Action<string> authenticationSucceededEvent;
 	public static event Action<string> authenticationFailedEvent;
 
+	// A new process for the plugin: tests that launch the game again in one process call it.
+	public static void Reset()
+	{
+		authenticationSucceededEvent = authenticationFailedEvent = null;
+		TestSignInFails = false;
+	}
+
 	public static void authenticate()
 	{
 		if (TestSignInFails)

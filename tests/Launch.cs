@@ -22,6 +22,7 @@ public class Launch : IDisposable
 	{
 		EngineLoop.Reset();
 		AndroidInAppPurchaseManager.Reset();
+		GPGManager.Reset();
 		UnityEngine.Random.InitState(7);
 		this.dataPath = dataPath ?? Directory.CreateTempSubdirectory("game").FullName;
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", this.dataPath);
@@ -64,7 +65,7 @@ public class Launch : IDisposable
 	public void Dispose()
 	{
 		Debug.Logged -= log.Add;
-		Assert.DoesNotContain(log, line => line.StartsWith("[Error]") && !line.Contains("NetworkController"));
+		Assert.Empty(log.Where(line => line.StartsWith("[Error]")));
 		EngineLoop.Reset();
 	}
 }
