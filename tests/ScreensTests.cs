@@ -77,7 +77,7 @@ public class ScreensTests
 			Assert.Contains("LevelExplanation: hold the circle / don't let go", panel);
 			Assert.Contains("LevelName: " + levels[2].lvlName, panel);
 			game.Run("tap LevelInfo2", "send FavoriteMenu SelectCharacter 0", "wait 2.1", "send FavoriteMenu ToGameMenu");
-			Assert.StartsWith("L3_", GameController.Instance.currentLevel.name);
+			Assert.Equal(levels[2].name + "(Clone)", GameController.Instance.currentLevel.name);
 		}
 	}
 
@@ -291,7 +291,7 @@ public class ScreensTests
 			Assert.True(game.Logged("[Analytics] LevelComplete 1"));
 			game.Run("send WinMenu EndAnim", "tap NextButton", "wait 0.1");
 			Assert.Equal(GameController.GameState.Play, GameController.Instance.gameState);
-			Assert.StartsWith("L2_", GameController.Instance.currentLevel.name);
+			Assert.Equal(GameController.Instance.lvlPrefabs[1].name + "(Clone)", GameController.Instance.currentLevel.name);
 		}
 	}
 
