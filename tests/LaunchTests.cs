@@ -38,4 +38,16 @@ public class LaunchTests
 			Assert.Contains("pets lost: 4", second.Show());
 		}
 	}
+
+	[Fact]
+	public void AnUnknownCommandOrNameIsAnsweredWithAMessage()
+	{
+		using (Launch game = new Launch())
+		{
+			Assert.Contains("Unknown command 'jump'.", game.Run("jump"));
+			Assert.Contains("No object is named 'Nobody'.", game.Run("tap Nobody"));
+			Assert.Contains("needs a number", game.Run("wait soon"));
+			Assert.Contains("state: Menu", game.Show());
+		}
+	}
 }

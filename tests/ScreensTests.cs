@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 using Xunit;
 
 /// <summary>
@@ -193,6 +194,29 @@ public class ScreensTests
 			Assert.Equal(1, PlayerInfo.Instance.lvl.GetValue());
 			Assert.Contains("screen WinMenu:", game.Show());
 		}
+	}
+
+	[Fact]
+	public void TheScreenshotBlendsTheResizedWatermarkIntoTheTopRight()
+	{
+		using (Launch game = new Launch())
+		{
+			Texture2D shot = Object.FindObjectOfType<DataSender>().GetScreenshot();
+			Color back = Camera.main.backgroundColor;
+			Color mark = new Color(0.85f + back.r * 0.15f, 0.85f + back.g * 0.15f, 0.85f + back.b * 0.15f);
+			// 128x64 scaled by min(720/128, 1280/64) / 2.75 is 261x130, placed at (459, 834).
+			AssertColor(mark, shot.GetPixel(459, 834));
+			AssertColor(mark, shot.GetPixel(719, 963));
+			AssertColor(back, shot.GetPixel(458, 834));
+			AssertColor(back, shot.GetPixel(459, 964));
+		}
+	}
+
+	static void AssertColor(Color expected, Color actual)
+	{
+		Assert.Equal(expected.r, actual.r, 2);
+		Assert.Equal(expected.g, actual.g, 2);
+		Assert.Equal(expected.b, actual.b, 2);
 	}
 
 	/// <summary>
