@@ -241,7 +241,8 @@ public class Host
 			{
 				Vector3 screen = Camera.main.WorldToScreenPoint(zone.transform.position);
 				output.WriteLine("  zone " + zone.name + " (" + zone.GetType().Name + ", " + LayerMask.LayerToName(zone.gameObject.layer)
-					+ ") at " + (int)screen.x + " " + (int)screen.y + "  radius " + zone.radius.ToString("0.#", CultureInfo.InvariantCulture));
+					+ ") at " + (int)screen.x + " " + (int)screen.y + "  radius " + zone.radius.ToString("0.#", CultureInfo.InvariantCulture)
+					+ string.Concat(zone.GetComponentsInChildren<Text>(false).Select(t => "  \"" + t.text.Replace("\n", " / ") + "\"")));
 			}
 		}
 		foreach (Transform menu in Scene.root.transform.Find("Canvas"))

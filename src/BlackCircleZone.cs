@@ -152,12 +152,9 @@ public class BlackCircleZone : GameZone
 					break;
 				case SpawnState.POS_RND_MOVE:
 					Vector3 tmpPos = transform.position;
-					Vector3 tmpVec = rndPoint;
-					// Up to five tries to pick a point at least two radii from the current zone;
-					// the check always measures the first candidate, so one that is too close can
-					// still be used.
+					// Up to five tries to pick a point at least two radii from the current zone.
 					for (int i = 0; i < 5; i++) {
-						if(Vector3.Distance(tmpPos, tmpVec) < 2*prefab.radius)
+						if(Vector3.Distance(tmpPos, rndPoint) < 2*prefab.radius)
 							rndPoint = parentLvl.GetRndInZoneBound (prefab.radius);
 						else
 							break;
@@ -172,9 +169,8 @@ public class BlackCircleZone : GameZone
 					break;
 				case SpawnState.POS_RND_NO_MOVE:
 					Vector3 tmpPos2 = transform.position;
-					Vector3 tmpVec2 = rndPoint;
 					for (int i = 0; i < 5; i++) {
-						if(Vector3.Distance(tmpPos2, tmpVec2) < 2*prefab.radius)
+						if(Vector3.Distance(tmpPos2, rndPoint) < 2*prefab.radius)
 							rndPoint = parentLvl.GetRndInZoneBound (prefab.radius);
 						else
 							break;
@@ -184,9 +180,8 @@ public class BlackCircleZone : GameZone
 					break;
 				case SpawnState.POS_RND_MOVE_RND:
 					Vector3 tmpPos3 = transform.position;
-					Vector3 tmpVec3 = rndPoint;
 					for (int i = 0; i < 5; i++) {
-						if(Vector3.Distance(tmpPos3, tmpVec3) < 2*prefab.radius)
+						if(Vector3.Distance(tmpPos3, rndPoint) < 2*prefab.radius)
 							rndPoint = parentLvl.GetRndInZoneBound (prefab.radius);
 						else
 							break;

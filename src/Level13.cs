@@ -219,6 +219,19 @@ public class Level13 : Level
 		return false;
 	}
 
+	// The climb leaves the camera raised; put it back for the next level, as the tower levels do.
+	public override void WinGameEnd()
+	{
+		LoseGameEnd();
+	}
+
+	public override void LoseGameEnd()
+	{
+		Vector3 pos = Camera.main.transform.position;
+		pos.y = 0;
+		Camera.main.transform.position = pos;
+	}
+
 	#region Update
 	void Update () 
 	{
