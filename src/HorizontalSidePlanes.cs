@@ -186,8 +186,8 @@ public class HorizontalSidePlanes : GameZone
                 if (fullCloseTime >= nextClose)
                 {
                     fullCloseTime = closeTime = 0;
-                    // Later full closes also use fullColseFirst; fullColsePeriod is not read here.
-                    nextClose = fullColseFirst + UnityEngine.Random.Range(-fullCloseRndRange, fullCloseRndRange);
+                    // Later full closes come fullColsePeriod apart.
+                    nextClose = fullColsePeriod + UnityEngine.Random.Range(-fullCloseRndRange, fullCloseRndRange);
                     planeState = PlaneState.PLANE_TRY_FAKE_CLOSE;
                     float endPos = rightPlane.defaultPos.x;
                     leftPlane.dtsPoint.x = endPos;
