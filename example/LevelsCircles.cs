@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,7 +19,7 @@ public static partial class Levels
 		circle.respawnTimes = 3;
 		Circle<WhiteCircleZone>(level.transform, "WhiteCircle", new Vector3(0, 480, 0), 50, White).respawnState = GameZone.SpawnState.POS_NO_MOVE;
 		Tuttorial tutorial = CirclesZone<Tuttorial>(level, "Tuttorial", new Vector3(0, -300, 0));
-		tutorial.tuttorText = CirclesText(tutorial.transform, "TUTORIAL_TEXT");
+		tutorial.tuttorText = Scene.AddText(tutorial.gameObject, "TUTORIAL_TEXT");
 		CirclesScore(level);
 		return level;
 	}
@@ -98,7 +97,7 @@ public static partial class Levels
 	static Score CirclesScore(Level level)
 	{
 		Score score = CirclesZone<Score>(level, "Score", new Vector3(0, 300, 0));
-		score.scoreText = CirclesText(score.transform, null);
+		score.scoreText = Scene.AddText(score.gameObject, null);
 		return score;
 	}
 
@@ -111,15 +110,4 @@ public static partial class Levels
 		return zone;
 	}
 
-	/// <summary>
-	/// A text on the object; with a key a LocalText holding the key as a scene load sets it.
-	/// </summary>
-	static Text CirclesText(Transform node, string key)
-	{
-		if (key == null)
-			return node.gameObject.AddComponent<Text>();
-		Text text = node.gameObject.AddComponent<LocalText>();
-		typeof(Text).GetField("m_Text", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(text, key);
-		return text;
-	}
 }

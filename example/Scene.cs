@@ -250,7 +250,11 @@ public static class Scene
 	/// </summary>
 	static Text Label(Transform parent, string name, string key)
 	{
-		GameObject node = Ui(name, parent).gameObject;
+		return AddText(Ui(name, parent).gameObject, key);
+	}
+
+	public static Text AddText(GameObject node, string key)
+	{
 		if (key == null)
 			return node.AddComponent<Text>();
 		Text text = node.AddComponent<LocalText>();

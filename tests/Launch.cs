@@ -57,6 +57,37 @@ public class Launch : IDisposable
 		Run("wait 0.2");
 	}
 
+	/// <summary>
+	/// A new launch playing the level, saved as the player's level so that a restart replays it;
+	/// the zone name counter and the saved zones are the game's statics, so they start afresh.
+	/// </summary>
+	public static Launch Start(int index)
+	{
+		GameZone.uniqueIDCounter = 0;
+		Level5.savedZone = null;
+		Launch game = new Launch();
+		PlayerInfo.Instance.lvl = index;
+		game.Play(index);
+		return game;
+	}
+
+	/// <summary>
+	/// The level has ended in this state and the screen that follows shows.
+	/// </summary>
+	public void Ends(GameController.GameState state, string screen)
+	{
+		Assert.Equal(state, GameController.Instance.gameState);
+		Assert.Contains("screen " + screen + ":", Show());
+	}
+
+	/// <summary>
+	/// From the lose screen back into the level.
+	/// </summary>
+	public void Restart()
+	{
+		Run("send LoseMenu EndAnim", "tap " + (GUIController.Instance.loseMenu.restartBtn.gameObject.activeSelf ? "RestartButton" : "RestartButton2"), "wait 0.2");
+	}
+
 	public bool Logged(string text)
 	{
 		return log.Any(line => line.Contains(text));

@@ -8,17 +8,6 @@ using Xunit;
 /// </summary>
 public class LevelsBlocksTests
 {
-	/// <summary>
-	/// A new launch playing the level, saved as the player's level so that a restart replays it.
-	/// </summary>
-	static Launch Start(int index)
-	{
-		Launch game = new Launch();
-		PlayerInfo.Instance.lvl = index;
-		game.Play(index);
-		return game;
-	}
-
 	static Level Current => GameController.Instance.currentLevel;
 
 	static T Zone<T>(string name) where T : Component
@@ -26,27 +15,16 @@ public class LevelsBlocksTests
 		return Object.FindObjectsOfType<T>().First(z => z.name == name);
 	}
 
-	static void Ends(Launch game, GameController.GameState state, string screen)
-	{
-		Assert.Equal(state, GameController.Instance.gameState);
-		Assert.Contains("screen " + screen + ":", game.Show());
-	}
-
-	static void Restart(Launch game)
-	{
-		game.Run("send LoseMenu EndAnim", "tap RestartButton", "wait 0.2");
-	}
-
 	[Fact]
 	public void CirclesOverLineIsLostWhenTheTimeRunsOutAndWonByTiltingUp()
 	{
-		using (Launch game = Start(6))
+		using (Launch game = Launch.Start(6))
 		{
 			game.Run("press Circle1", "release", "wait 7.4");
-			Ends(game, GameController.GameState.Lose, "LoseMenu");
-			Restart(game);
+			game.Ends(GameController.GameState.Lose, "LoseMenu");
+			game.Restart();
 			game.Run("press Circle1", "release", "tilt 0 1", "wait 3");
-			Ends(game, GameController.GameState.Win, "WinMenu");
+			game.Ends(GameController.GameState.Win, "WinMenu");
 		}
 	}
 
@@ -57,7 +35,7 @@ public class LevelsBlocksTests
 	[Fact]
 	public void CirclesOverLineTiltsOnlyPastTheThresholdsAndCountsEveryCircleThatReachedTheLine()
 	{
-		using (Launch game = Start(6))
+		using (Launch game = Launch.Start(6))
 		{
 			game.Run("tilt 0.7 0.5", "press Circle1", "release");
 			Assert.Equal(new Vector2(0, -9.8f), Physics2D.gravity);
@@ -78,15 +56,15 @@ public class LevelsBlocksTests
 	[Fact]
 	public void JumpBlocksIsLostByAJumpThroughTheLineAndWonByABlockStoppingOverIt()
 	{
-		using (Launch game = Start(7))
+		using (Launch game = Launch.Start(7))
 		{
 			game.Run("press Block1", "wait 0.6", "release", "wait 1");
 			Assert.True(Zone<JumpBuildBlock>("Block1").transform.position.y > Current.winPlane.position.y);
 			game.Run("wait 8.4");
-			Ends(game, GameController.GameState.Lose, "LoseMenu");
-			Restart(game);
+			game.Ends(GameController.GameState.Lose, "LoseMenu");
+			game.Restart();
 			game.Run("tap Block1", "wait 0.6", "tap Block1", "wait 2");
-			Ends(game, GameController.GameState.Win, "WinMenu");
+			game.Ends(GameController.GameState.Win, "WinMenu");
 		}
 	}
 
@@ -97,7 +75,7 @@ public class LevelsBlocksTests
 	[Fact]
 	public void JumpBlocksChargeWhileHeldJumpTowardTheCentreAndSnapToARightAngle()
 	{
-		using (Launch game = Start(7))
+		using (Launch game = Launch.Start(7))
 		{
 			game.Run("wait 1");
 			Assert.Equal(8000, Current.progress.GetValue());
@@ -115,13 +93,13 @@ public class LevelsBlocksTests
 	[Fact]
 	public void BlockTowerIsLostWhenTheTowerLeavesTheViewAndWonByDroppingInTime()
 	{
-		using (Launch game = Start(8))
+		using (Launch game = Launch.Start(8))
 		{
 			game.Run("tap 100 300", "wait 7");
-			Ends(game, GameController.GameState.Lose, "LoseMenu");
-			Restart(game);
+			game.Ends(GameController.GameState.Lose, "LoseMenu");
+			game.Restart();
 			game.Run("tap 100 300", "wait 4", "tap 100 300", "wait 3.6");
-			Ends(game, GameController.GameState.Win, "WinMenu");
+			game.Ends(GameController.GameState.Win, "WinMenu");
 			// The next level is seen from where the climb started.
 			Assert.Equal(0, Camera.main.transform.position.y);
 		}
@@ -134,7 +112,7 @@ public class LevelsBlocksTests
 	[Fact]
 	public void BlockTowerCountsDownAfterWinTimeAndReusesBlocksThatFellOutOfView()
 	{
-		using (Launch game = Start(8))
+		using (Launch game = Launch.Start(8))
 		{
 			JumpBuildBlockTower first = Object.FindObjectOfType<JumpBuildBlockTower>();
 			game.Run("tap 100 300", "wait 0.9");
@@ -155,16 +133,16 @@ public class LevelsBlocksTests
 	[Fact]
 	public void KnockBlocksIsLostWhenTheTimeRunsOutAndWonWhenEveryBlockIsBelowTheLine()
 	{
-		using (Launch game = Start(9))
+		using (Launch game = Launch.Start(9))
 		{
 			game.Run("tap Stone", "tap Block1", "wait 1");
 			Assert.True(Zone<JumpBuildBlockDestroy>("Stone").GetRigidbody2D().isKinematic);
 			Assert.False(Zone<JumpBuildBlockDestroy>("Block1").GetRigidbody2D().isKinematic);
 			game.Run("wait 6.4");
-			Ends(game, GameController.GameState.Lose, "LoseMenu");
-			Restart(game);
+			game.Ends(GameController.GameState.Lose, "LoseMenu");
+			game.Restart();
 			game.Run("tap Block1", "tap Block2", "tap Block3", "wait 2");
-			Ends(game, GameController.GameState.Win, "WinMenu");
+			game.Ends(GameController.GameState.Win, "WinMenu");
 		}
 	}
 }

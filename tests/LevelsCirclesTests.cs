@@ -8,20 +8,6 @@ using Xunit;
 /// </summary>
 public class LevelsCirclesTests
 {
-	/// <summary>
-	/// A new launch playing the level, saved as the player's level so that a restart replays it;
-	/// the zone name counter and the saved zones are the game's statics, so they start afresh.
-	/// </summary>
-	static Launch Start(int index)
-	{
-		GameZone.uniqueIDCounter = 0;
-		Level5.savedZone = null;
-		Launch game = new Launch();
-		PlayerInfo.Instance.lvl = index;
-		game.Play(index);
-		return game;
-	}
-
 	static Level Current => GameController.Instance.currentLevel;
 
 	/// <summary>
@@ -38,34 +24,23 @@ public class LevelsCirclesTests
 		return game.Run("tap " + Circle().name);
 	}
 
-	static void Ends(Launch game, GameController.GameState state, string screen)
-	{
-		Assert.Equal(state, GameController.Instance.gameState);
-		Assert.Contains("screen " + screen + ":", game.Show());
-	}
-
-	static void Restart(Launch game)
-	{
-		game.Run("send LoseMenu EndAnim", "tap RestartButton", "wait 0.2");
-	}
-
 	[Fact]
 	public void HoldCircleIsLostByLettingGoAndWonByHoldingToTheEnd()
 	{
-		using (Launch game = Start(0))
+		using (Launch game = Launch.Start(0))
 		{
 			game.Run("press " + Circle().name, "wait 1", "release", "wait 1.5");
-			Ends(game, GameController.GameState.Lose, "LoseMenu");
-			Restart(game);
+			game.Ends(GameController.GameState.Lose, "LoseMenu");
+			game.Restart();
 			game.Run("press " + Circle().name, "wait 3.2");
-			Ends(game, GameController.GameState.Win, "WinMenu");
+			game.Ends(GameController.GameState.Win, "WinMenu");
 		}
 	}
 
 	[Fact]
 	public void TimeTaskCountsDownOnlyWhileTheCircleIsHeld()
 	{
-		using (Launch game = Start(0))
+		using (Launch game = Launch.Start(0))
 		{
 			game.Run("tap 40 40", "wait 1");
 			Assert.Equal(3000, Current.progress.GetValue());
@@ -89,29 +64,29 @@ public class LevelsCirclesTests
 	[Fact]
 	public void TapCirclesIsLostOnTheWhiteCircleAndWonAtFivePoints()
 	{
-		using (Launch game = Start(1))
+		using (Launch game = Launch.Start(1))
 		{
 			Assert.Equal("TAP THE CIRCLES\nGET 5 POINTS", Current.GetComponentInChildren<Tuttorial>().tuttorText.text);
 			TapCircle(game);
 			game.Run("tap " + Object.FindObjectOfType<WhiteCircleZone>().name);
 			Assert.Equal(GameController.GameState.Lose, GameController.Instance.gameState);
 			game.Run("wait 1.5");
-			Ends(game, GameController.GameState.Lose, "LoseMenu");
-			Restart(game);
+			game.Ends(GameController.GameState.Lose, "LoseMenu");
+			game.Restart();
 			for (int i = 0; i < 4; i++)
 				TapCircle(game);
 			Assert.Equal(GameController.GameState.Play, GameController.Instance.gameState);
 			Assert.Equal(4, Current.progress.GetValue());
 			TapCircle(game);
 			game.Run("wait 1");
-			Ends(game, GameController.GameState.Win, "WinMenu");
+			game.Ends(GameController.GameState.Win, "WinMenu");
 		}
 	}
 
 	[Fact]
 	public void ScoreReachedOnTheFrameTheScreenTurnsWhiteLoses()
 	{
-		using (Launch game = Start(1))
+		using (Launch game = Launch.Start(1))
 		{
 			TapCircle(game);
 			Current.AddScore(4);
@@ -128,7 +103,7 @@ public class LevelsCirclesTests
 	[Fact]
 	public void UntappedCirclesComeBackOnlyUpToRespawnTimes()
 	{
-		using (Launch game = Start(1))
+		using (Launch game = Launch.Start(1))
 		{
 			TapCircle(game);
 			HashSet<string> seen = new HashSet<string>();
@@ -157,7 +132,7 @@ public class LevelsCirclesTests
 	[InlineData(GameZone.SpawnState.POS_RND_MOVE_RND)]
 	public void RespawnedCircleIsRedrawnAwayFromTheOldOne(GameZone.SpawnState state)
 	{
-		using (Launch game = Start(1))
+		using (Launch game = Launch.Start(1))
 		{
 			BlackCircleZone prefab = Current.transform.Find("Circle").GetComponent<BlackCircleZone>();
 			prefab.respawnState = state;
@@ -187,15 +162,15 @@ public class LevelsCirclesTests
 			TapCircle(game);
 		}
 		game.Run("wait 11");
-		Ends(game, GameController.GameState.Lose, "LoseMenu");
-		Restart(game);
+		game.Ends(GameController.GameState.Lose, "LoseMenu");
+		game.Restart();
 		return places;
 	}
 
 	[Fact]
 	public void SavedCirclesComeBackWhereTheyWereOnARetry()
 	{
-		using (Launch game = Start(2))
+		using (Launch game = Launch.Start(2))
 		{
 			List<Vector3> first = TapThreeAndLose(game);
 			for (int i = 0; i < 4; i++)
@@ -205,14 +180,14 @@ public class LevelsCirclesTests
 				TapCircle(game);
 			}
 			game.Run("wait 1");
-			Ends(game, GameController.GameState.Win, "WinMenu");
+			game.Ends(GameController.GameState.Win, "WinMenu");
 		}
 	}
 
 	[Fact]
 	public void SavedCirclesAreDrawnAnewOncePlaysPassTheRepeatCap()
 	{
-		using (Launch game = Start(2))
+		using (Launch game = Launch.Start(2))
 		{
 			List<Vector3> first = TapThreeAndLose(game);
 			Assert.Equal(first, TapThreeAndLose(game));
@@ -234,15 +209,15 @@ public class LevelsCirclesTests
 	[InlineData(5, 15, 16)]
 	public void CountTapsIsWonOnlyAtTheExactCount(int index, int limit, int wrong)
 	{
-		using (Launch game = Start(index))
+		using (Launch game = Launch.Start(index))
 		{
 			Taps(game, wrong);
 			game.Run("wait 3");
-			Ends(game, GameController.GameState.Lose, "LoseMenu");
-			Restart(game);
+			game.Ends(GameController.GameState.Lose, "LoseMenu");
+			game.Restart();
 			Taps(game, limit);
 			game.Run("wait 3");
-			Ends(game, GameController.GameState.Win, "WinMenu");
+			game.Ends(GameController.GameState.Win, "WinMenu");
 		}
 	}
 
@@ -252,7 +227,7 @@ public class LevelsCirclesTests
 	[InlineData(5, "1.2")]
 	public void TapsStopTheFadeAndTheTrueCountDecidesWhateverTheScoreShows(int index, string pause)
 	{
-		using (Launch game = Start(index))
+		using (Launch game = Launch.Start(index))
 		{
 			int limit = Current.limit;
 			Taps(game, limit / 2);
@@ -266,7 +241,7 @@ public class LevelsCirclesTests
 			Assert.NotEqual(Current.progress.GetValue().ToString(), score.scoreText.text);
 			Assert.Equal(Current.GetScore().ToString(), score.scoreText.text);
 			game.Run("wait 2");
-			Ends(game, GameController.GameState.Win, "WinMenu");
+			game.Ends(GameController.GameState.Win, "WinMenu");
 		}
 	}
 }

@@ -10,32 +10,9 @@ using State = GameController.GameState;
 /// </summary>
 public class LevelsTowersTests
 {
-	/// <summary>
-	/// A new launch playing the level, saved as the player's level so that a restart replays it.
-	/// </summary>
-	static Launch Start(int index)
-	{
-		GameZone.uniqueIDCounter = 0;
-		Launch game = new Launch();
-		PlayerInfo.Instance.lvl = index;
-		game.Play(index);
-		return game;
-	}
-
 	static Level Current => GameController.Instance.currentLevel;
 
 	static State Now => GameController.Instance.gameState;
-
-	static void Ends(Launch game, State state, string screen)
-	{
-		Assert.Equal(state, Now);
-		Assert.Contains("screen " + screen + ":", game.Show());
-	}
-
-	static void Restart(Launch game)
-	{
-		game.Run("send LoseMenu EndAnim", "tap RestartButton", "wait 0.2");
-	}
 
 	/// <summary>
 	/// Runs frames until the condition holds, at most the given seconds; returns the seconds run.
@@ -61,17 +38,17 @@ public class LevelsTowersTests
 	[Fact]
 	public void BalanceTowerIsLostWhenTheTowerHasSunkAndWonByHoldingOnInTime()
 	{
-		using (Launch game = Start(10))
+		using (Launch game = Launch.Start(10))
 		{
 			game.Run("wait 3", "press TowerBase", "wait 0.05");
 			Assert.Equal(State.Lose, Now);
 			game.Run("release", "wait 1.2");
-			Ends(game, State.Lose, "LoseMenu");
-			Restart(game);
+			game.Ends(State.Lose, "LoseMenu");
+			game.Restart();
 			game.Run("press TowerBase", "drag 420 640", "wait 1.9");
 			Assert.Equal(State.Play, Now);
 			game.Run("wait 0.5");
-			Ends(game, State.Win, "WinMenu");
+			game.Ends(State.Win, "WinMenu");
 		}
 	}
 
@@ -82,7 +59,7 @@ public class LevelsTowersTests
 	[Fact]
 	public void GustsTurnAfterTwoTheSameWayTheRepeatIsWeakerAndTheyPushTheTower()
 	{
-		using (Launch game = Start(10))
+		using (Launch game = Launch.Start(10))
 		{
 			LevelBalanceTower level = (LevelBalanceTower)Current;
 			FieldInfo target = typeof(WindByTriangle).GetField("power", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -116,7 +93,7 @@ public class LevelsTowersTests
 	[Fact]
 	public void PressHangsTheRopeUntilTheBaseStraysAndTheCameraFollowsTheRelease()
 	{
-		using (Launch game = Start(10))
+		using (Launch game = Launch.Start(10))
 		{
 			LevelBalanceTower level = (LevelBalanceTower)Current;
 			GameObject rope = level.tower.transform.Find("Rope").gameObject;
@@ -141,35 +118,35 @@ public class LevelsTowersTests
 	[Fact]
 	public void MoveTowerIsLostCarryingTheBaseAloneAndWonCarryingTheTowerPastTheFlag()
 	{
-		using (Launch game = Start(11))
+		using (Launch game = Launch.Start(11))
 		{
 			game.Run("press TowerBase", "drag 560 640", "wait 4", "release");
-			Ends(game, State.Lose, "LoseMenu");
-			Restart(game);
+			game.Ends(State.Lose, "LoseMenu");
+			game.Restart();
 			game.Run("press Tower", "drag 500 640");
 			Assert.Equal(State.Play, Now);
 			game.Run("drag 640 640", "wait 0.05");
 			Assert.Equal(State.Win, Now);
 			Assert.Equal(28, Current.progress.GetValue());
 			game.Run("wait 0.5");
-			Ends(game, State.Win, "WinMenu");
+			game.Ends(State.Win, "WinMenu");
 		}
 	}
 
 	[Fact]
 	public void CrossCenterIsLostJumpingIntoTheLineAndWonJumpingThereAndBackBetweenLines()
 	{
-		using (Launch game = Start(12))
+		using (Launch game = Launch.Start(12))
 		{
 			game.Run("press 360 200", "wait 0.45", "release", "wait 0.3");
 			Assert.Equal(State.Lose, Now);
 			game.Run("wait 1.2");
-			Ends(game, State.Lose, "LoseMenu");
-			Restart(game);
+			game.Ends(State.Lose, "LoseMenu");
+			game.Restart();
 			game.Run("wait 0.6", "press 360 200", "wait 0.65", "release", "wait 0.1", "press 360 200", "wait 0.45");
 			Assert.Equal(1, Current.progress.GetValue());
 			game.Run("release", "wait 0.6");
-			Ends(game, State.Win, "WinMenu");
+			game.Ends(State.Win, "WinMenu");
 		}
 	}
 
@@ -179,7 +156,7 @@ public class LevelsTowersTests
 	[Fact]
 	public void CrossingScoresOnceTheWholeBlockIsOverAndThenOnlyBackFromTheOtherSide()
 	{
-		using (Launch game = Start(12))
+		using (Launch game = Launch.Start(12))
 		{
 			Transform block = ((LevelCrossCenter)Current).jumpBlock.transform;
 			float[] places = { 19, 20, 300, -19, -20, -300, 20 };
@@ -206,15 +183,15 @@ public class LevelsTowersTests
 	[Fact]
 	public void ClosingWallsAreLostHeldUnderThemPastTheGraceAndWonLettingGoWithinIt()
 	{
-		using (Launch game = Start(13))
+		using (Launch game = Launch.Start(13))
 		{
 			HorizontalSidePlanes walls = Current.GetComponentInChildren<HorizontalSidePlanes>();
 			game.Run("press " + Name<BlackCircleZone>());
 			Until(game, () => Caught(walls), 4);
 			Assert.InRange(Until(game, () => Now == State.Lose, 1), 0.45f, 0.6f);
 			game.Run("wait 1.2", "release");
-			Ends(game, State.Lose, "LoseMenu");
-			Restart(game);
+			game.Ends(State.Lose, "LoseMenu");
+			game.Restart();
 			walls = Current.GetComponentInChildren<HorizontalSidePlanes>();
 			game.Run("press " + Name<BlackCircleZone>());
 			Until(game, () => Caught(walls), 4);
@@ -222,7 +199,7 @@ public class LevelsTowersTests
 			Assert.False(Caught(walls));
 			Until(game, () => walls.leftPlane.transform.localScale.x < 100, 1);
 			game.Run("press " + Name<BlackCircleZone>(), "wait 4");
-			Ends(game, State.Win, "WinMenu");
+			game.Ends(State.Win, "WinMenu");
 		}
 	}
 
@@ -233,7 +210,7 @@ public class LevelsTowersTests
 	[Fact]
 	public void FullClosesAfterTheFirstComeFullColsePeriodApart()
 	{
-		using (Launch game = Start(13))
+		using (Launch game = Launch.Start(13))
 		{
 			Current.GetComponent<WhiteOnRelease>().fadeWhiteSpeed = 0;
 			HorizontalSidePlanes walls = Current.GetComponentInChildren<HorizontalSidePlanes>();
@@ -253,18 +230,18 @@ public class LevelsTowersTests
 	[Fact]
 	public void MirrorCircleIsLostStayingWhereItWasAndWonFollowingIt()
 	{
-		using (Launch game = Start(14))
+		using (Launch game = Launch.Start(14))
 		{
 			string first = Name<BlackCircleZoneCanInvPos>();
 			game.Run("press " + first, "wait 2.6");
 			Assert.NotEqual(first, Name<BlackCircleZoneCanInvPos>());
 			Assert.Equal(State.Play, Now);
 			game.Run("wait 2.5", "release");
-			Ends(game, State.Lose, "LoseMenu");
-			Restart(game);
+			game.Ends(State.Lose, "LoseMenu");
+			game.Restart();
 			game.Run("press " + Name<BlackCircleZoneCanInvPos>(), "wait 2.6");
 			game.Run("drag " + Name<BlackCircleZoneCanInvPos>(), "wait 2");
-			Ends(game, State.Win, "ComplitedMenu");
+			game.Ends(State.Win, "ComplitedMenu");
 		}
 	}
 
@@ -275,7 +252,7 @@ public class LevelsTowersTests
 	[Fact]
 	public void ACircleThatWouldOverlapTheOldOneComesBackAtTheMirroredPoint()
 	{
-		using (Launch game = Start(14))
+		using (Launch game = Launch.Start(14))
 		{
 			GameZone zone = UnityEngine.Object.FindObjectOfType<BlackCircleZoneCanInvPos>();
 			int mirrored = 0;

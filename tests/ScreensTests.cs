@@ -29,11 +29,6 @@ public class ScreensTests
 		Assert.Equal(GameController.GameState.Win, GameController.Instance.gameState);
 	}
 
-	static void Restart(Launch game)
-	{
-		game.Run("send LoseMenu EndAnim", "tap " + (GUIController.Instance.loseMenu.restartBtn.gameObject.activeSelf ? "RestartButton" : "RestartButton2"), "wait 0.2");
-	}
-
 	[Fact]
 	public void PlayGoesThroughTheFavouriteScreenAndTheFirstRoundsJoke()
 	{
@@ -94,17 +89,17 @@ public class ScreensTests
 			Assert.Contains("TipsText: <color=#78d26f>TIPS:</color> HOLD", screen);
 			Assert.Equal(1, PlayerInfo.Instance.currentFaforite.GetValue());
 			Assert.True(game.Logged("[Analytics] LevelFail 1"));
-			Restart(game);
+			game.Restart();
 			Assert.Equal(GameController.GameState.Play, GameController.Instance.gameState);
 			Lose(game);
-			Restart(game);
+			game.Restart();
 			Lose(game);
 			// Round 3 has no level tip and 3 % PERIOD_TIPS is 0: a general tip.
 			Assert.Contains("TipsText: <color=#78d26f>TIPS:</color> ", game.Show());
 			Assert.Equal(3, PlayerInfo.Instance.currentFaforite.GetValue());
 			// The newest pet joins the pile at the next showing.
 			Assert.Equal(2, GUIController.Instance.loseMenu.favorites.Count(f => f.gameObject.activeSelf));
-			Restart(game);
+			game.Restart();
 			Lose(game);
 			// Round 4: neither a level tip nor a general one, so the joke.
 			screen = game.Show();
@@ -125,7 +120,7 @@ public class ScreensTests
 			{
 				Lose(game);
 				Assert.Equal(round >= 5, GUIController.Instance.loseMenu.skipBtn.gameObject.activeSelf);
-				Restart(game);
+				game.Restart();
 			}
 		}
 	}
@@ -137,7 +132,7 @@ public class ScreensTests
 		{
 			game.Play(0);
 			Lose(game);
-			Restart(game);
+			game.Restart();
 			Lose(game);
 			game.Run("send LoseMenu EndAnim");
 			for (int tap = 0; tap < 50; tap++)
@@ -164,7 +159,7 @@ public class ScreensTests
 			for (int loss = 0; loss < 5; loss++)
 			{
 				int before = game.log.Count(line => line.Contains("[Ads] show interstitial"));
-				Restart(game);
+				game.Restart();
 				Lose(game);
 				shown[loss] = game.log.Count(line => line.Contains("[Ads] show interstitial")) > before;
 			}
@@ -304,7 +299,7 @@ public class ScreensTests
 		{
 			game.Play(0);
 			Lose(game);
-			Restart(game);
+			game.Restart();
 			Win(game);
 			string screen = game.Show();
 			Assert.Contains("screen WinMenu:", screen);
@@ -362,9 +357,9 @@ public class ScreensTests
 	{
 		game.Play(0);
 		Lose(game);
-		Restart(game);
+		game.Restart();
 		Lose(game);
-		Restart(game);
+		game.Restart();
 		Win(game);
 		game.Run("send WinMenu EndAnim", "tap ClearKarmaButton");
 		Assert.Contains("screen KarmaPopUp:", game.Show());
@@ -439,7 +434,7 @@ public class ScreensTests
 			dataPath = first.dataPath;
 			first.Play(0);
 			Lose(first);
-			Restart(first);
+			first.Restart();
 			Lose(first);
 			first.Run("pause");
 		}
