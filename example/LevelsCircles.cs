@@ -10,6 +10,7 @@ public static partial class Levels
 	static Level TapCircles(Transform prefabs)
 	{
 		Level level = Root<Level>(prefabs, 2, "TapCircles", Level.TaskType.TASK_SCORE, 5, "tap the black circles;never the white one");
+		level.isSkipForShare = false;
 		level.gameObject.AddComponent<TapHideCircle>();
 		level.gameObject.AddComponent<WhiteOnRelease>().fadeWhiteSpeed = 0.125f;
 		BlackCircleZone circle = CirclesRespawning(level, "Circle", 90, GameZone.SpawnState.POS_RND_NO_MOVE);
