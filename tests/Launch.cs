@@ -96,7 +96,7 @@ public class Launch : IDisposable
 	public void Dispose()
 	{
 		Debug.Logged -= log.Add;
-		Assert.Empty(log.Where(line => line.StartsWith("[Error]")));
+		Assert.Equal("", string.Join("\n", log.Where(line => line.StartsWith("[Error]"))));
 		EngineLoop.Reset();
 	}
 }

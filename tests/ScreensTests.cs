@@ -72,6 +72,8 @@ public class ScreensTests
 			Assert.Contains("LevelTask: survive 3000 second", panel);
 			Assert.Contains("LevelExplanation: hold the circle / don't let go", panel);
 			Assert.Contains("LevelName: " + levels[2].lvlName, panel);
+			RectTransform row = (RectTransform)GUIController.Instance.mainMenu.levelPanel.Find("LevelInfo2");
+			Assert.Equal(-2 * (GUIController.lvlInfoSize + GUIController.lvlInfoShift), row.anchoredPosition.y);
 			game.Run("tap LevelInfo2", "send FavoriteMenu SelectCharacter 0", "wait 2.1", "send FavoriteMenu ToGameMenu");
 			Assert.Equal(levels[2].name + "(Clone)", GameController.Instance.currentLevel.name);
 		}
@@ -164,6 +166,7 @@ public class ScreensTests
 				shown[loss] = game.log.Count(line => line.Contains("[Ads] show interstitial")) > before;
 			}
 			Assert.Equal(new[] { true, false, false, true, false }, shown);
+			Assert.True(game.Logged("[Analytics] AdStart rewarded=False Lose"));
 		}
 	}
 
