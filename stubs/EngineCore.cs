@@ -26,21 +26,10 @@ namespace UnityEngine
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 	}
 
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal float seconds;
-		public WaitForSeconds(float seconds) { this.seconds = seconds; }
-	}
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal double wait;
 		internal int frame;
 	}
 
@@ -66,12 +55,8 @@ namespace UnityEngine
 		// Clone of an object that is neither a GameObject nor a component (an asset).
 		protected internal virtual Object CloneAsset() => (Object)MemberwiseClone();
 
-		public static Object Instantiate(Object original) => EngineLoop.Clone(original, null, false, default, default);
-		public static Object Instantiate(Object original, Transform parent) => EngineLoop.Clone(original, parent, false, default, default);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineLoop.Clone(original, null, true, position, rotation);
-		public static T Instantiate<T>(T original) where T : Object => (T)EngineLoop.Clone(original, null, false, default, default);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)EngineLoop.Clone(original, parent, false, default, default);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)EngineLoop.Clone(original, null, true, position, rotation);
+		public static T Instantiate<T>(T original) where T : Object => (T)EngineLoop.Clone(original, false, default, default);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)EngineLoop.Clone(original, true, position, rotation);
 
 		// Acts at the end of the frame.
 		public static void Destroy(Object obj)
@@ -107,7 +92,6 @@ namespace UnityEngine
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, Type.EmptyTypes) { }
 		public GameObject(string name, params Type[] components)
 		{
@@ -205,7 +189,6 @@ namespace UnityEngine
 		}
 
 		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		// Calls the method on every MonoBehaviour of the object, enabled or not; nothing reaches an inactive object.
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -227,14 +210,12 @@ namespace UnityEngine
 		public Transform transform => go.tr;
 		public string tag { get => go.tag; set => go.tag = value; }
 		public bool CompareTag(string tag) => go.tag == tag;
-		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T GetComponent<T>() => go.GetComponent<T>();
 		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 		public void SendMessage(string methodName) => go.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
 	}
 
 	public class Behaviour : Component
@@ -269,7 +250,7 @@ namespace UnityEngine
 			return r is IEnumerator e ? StartCoroutine(e) : null;
 		}
 
-		// Steps the routine once now, then once a frame; a yielded WaitForSeconds delays it.
+		// Steps the routine once now, then once a frame.
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			Coroutine c = new Coroutine { owner = this, routine = routine, frame = Time.frameCount };
@@ -307,7 +288,6 @@ namespace UnityEngine
 			EngineLoop.Transition(go, was);
 		}
 
-		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 		// A name or a path of names separated by '/'.
@@ -321,7 +301,6 @@ namespace UnityEngine
 		}
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
 		public void SetSiblingIndex(int index)
 		{
 			if (parentT == null)
@@ -344,7 +323,6 @@ namespace UnityEngine
 			set => lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
 		}
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
 		public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -364,10 +342,6 @@ namespace UnityEngine
 	public sealed class RectTransform : Transform
 	{
 		public Vector2 anchoredPosition { get; set; }
-		public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 	}
 
 	// Host-facing player loop; the host runs one frame per Step.
@@ -415,7 +389,7 @@ namespace UnityEngine
 			{
 				if (c.owner.destroyed || !c.owner.go.activeInHierarchy)
 					routines.Remove(c);
-				else if (c.frame != Time.frameCount && c.wait <= now)
+				else if (c.frame != Time.frameCount)
 					Advance(c);
 			}
 			Run("LateUpdate");
@@ -531,9 +505,7 @@ namespace UnityEngine
 				Debug.LogException(e);
 				more = false;
 			}
-			if (more)
-				c.wait = c.routine.Current is WaitForSeconds w ? Time.now + w.seconds : 0;
-			else
+			if (!more)
 				routines.Remove(c);
 		}
 
@@ -642,7 +614,7 @@ namespace UnityEngine
 		}
 
 		// Instantiate: clones the whole GameObject hierarchy of a GameObject or component, else CloneAsset.
-		internal static Object Clone(Object original, Transform parent, bool place, Vector3 pos, Quaternion rot)
+		internal static Object Clone(Object original, bool place, Vector3 pos, Quaternion rot)
 		{
 			if (!original)
 				throw new ArgumentException("The Object you want to instantiate is null.");
@@ -662,16 +634,8 @@ namespace UnityEngine
 						f.SetValue(kv.Value, Remap(f.GetValue(sc), map));
 			root.name = src.name + "(Clone)";
 			Transform t = root.tr;
-			if (parent == null)
-			{
-				t.lp = src.tr.position;
-				t.lr = src.tr.rotation;
-			}
-			else
-			{
-				t.parentT = parent;
-				parent.children.Add(t);
-			}
+			t.lp = src.tr.position;
+			t.lr = src.tr.rotation;
 			if (place)
 			{
 				t.position = pos;

@@ -252,11 +252,8 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider;
-		public Vector2 point, normal;
+		public Vector2 point;
 		public float distance;
-
-		public Transform transform => collider != null ? collider.transform : null;
-		public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
 
 		public static implicit operator bool(RaycastHit2D hit)
 		{
@@ -279,7 +276,6 @@ namespace UnityEngine
 		}
 
 		public Rigidbody2D rigidbody => collider.attachedRigidbody;
-		public Transform transform => collider.transform;
 		public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
 	}
 }

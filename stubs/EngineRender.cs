@@ -12,7 +12,7 @@ namespace UnityEngine
 		static Camera cachedMain;
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
+		public float nearClipPlane = 0.3f;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public RenderTexture targetTexture;
 		float fixedAspect; // 0: follow the screen
@@ -101,25 +101,14 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshRenderer : Renderer
-	{
-	}
-
 	public class SpriteRenderer : Renderer
 	{
-		public Sprite sprite;
 		public Color color = Color.white;
 	}
 
 	public class LineRenderer : Renderer
 	{
 		Vector3[] positions = new Vector3[2];
-
-		public int positionCount
-		{
-			get { return positions.Length; }
-			set { Array.Resize(ref positions, value); }
-		}
 
 		// Copy on write: a clone's copied reference never sees this one's changes.
 		public void SetPosition(int index, Vector3 position)
@@ -128,15 +117,6 @@ namespace UnityEngine
 			p[index] = position;
 			positions = p;
 		}
-
-		public Vector3 GetPosition(int index)
-		{
-			return positions[index];
-		}
-	}
-
-	public class Sprite : Object
-	{
 	}
 
 	public class Material : Object
@@ -164,8 +144,6 @@ namespace UnityEngine
 		// Replaced on each change, so a clone's copied reference keeps its own values.
 		Dictionary<string, object> values = new Dictionary<string, object>();
 
-		public IReadOnlyDictionary<string, object> recorded => values;
-
 		void Set(string name, object value)
 		{
 			values = new Dictionary<string, object>(values) { [name] = value };
@@ -174,11 +152,6 @@ namespace UnityEngine
 		public void SetBool(string name, bool value)
 		{
 			Set(name, value);
-		}
-
-		public bool GetBool(string name)
-		{
-			return values.TryGetValue(name, out object v) && v is bool b && b;
 		}
 
 		public void SetTrigger(string name)
@@ -204,10 +177,6 @@ namespace UnityEngine
 		}
 
 		public static void DrawWireCube(Vector3 center, Vector3 size)
-		{
-		}
-
-		public static void DrawLine(Vector3 from, Vector3 to)
 		{
 		}
 	}
@@ -297,12 +266,6 @@ namespace UnityEngine
 		{
 			Alloc(width, height);
 			return true;
-		}
-
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-		{
-			this.format = format;
-			return Resize(width, height);
 		}
 
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)

@@ -7,13 +7,13 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+	public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
+	public enum DeviceType { Unknown }
 	public enum RuntimePlatform { WindowsEditor, LinuxPlayer, Android, IPhonePlayer }
 	public enum SystemLanguage { English, French, German, Italian, Portuguese, Russian, Spanish, Ukrainian, Chinese, Japanese, Korean, Unknown }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft, MiddleLeft }
 
 	public static class Time
 	{
@@ -43,7 +43,6 @@ namespace UnityEngine
 		}
 		public static bool GetMouseButtonDown(int button) => button == 0 && down;
 		public static bool GetMouseButtonUp(int button) => button == 0 && up;
-		public static bool GetMouseButton(int button) => button == 0 && (held || down);
 		internal static void BeginFrame() { down = pendDown; up = pendUp; pendDown = pendUp = false; }
 		internal static void EndFrame() { down = up = false; }
 		internal static void Reset()
@@ -79,7 +78,6 @@ namespace UnityEngine
 				return p;
 			}
 		}
-		public static void OpenURL(string url) => Debug.Write("[OpenURL] " + url);
 	}
 
 	public static class SystemInfo
@@ -104,9 +102,6 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		public int value;
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 		static readonly string[] names = { "Default", "Black", "White" };
 		static readonly int[] layers = { 0, 8, 9 };
 		public static int NameToLayer(string name) { int i = Array.IndexOf(names, name); return i < 0 ? -1 : layers[i]; }
@@ -172,14 +167,8 @@ namespace UnityEngine
 
 		static void Set(string key, object v) { Data[key] = v; dirty = true; }
 		public static void SetInt(string key, int value) => Set(key, value);
-		public static void SetFloat(string key, float value) => Set(key, value);
-		public static void SetString(string key, string value) => Set(key, value ?? "");
 		public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0) => Data.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-		public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
 		public static bool HasKey(string key) => Data.ContainsKey(key);
-		public static void DeleteKey(string key) { if (Data.Remove(key)) dirty = true; }
-		public static void DeleteAll() { Data.Clear(); dirty = true; }
 
 		public static void Save()
 		{

@@ -27,7 +27,6 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public Sprite sprite;
 	}
 
 	public class Selectable : MonoBehaviour
@@ -52,6 +51,5 @@ namespace UnityEngine.SocialPlatforms
 {
 	public interface ILocalUser
 	{
-		bool authenticated { get; }
 	}
 }

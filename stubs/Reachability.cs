@@ -14,7 +14,6 @@ public class InternetReachabilityVerifier : MonoBehaviour
 	static readonly HttpClient sHttp = new HttpClient { Timeout = TimeSpan.FromSeconds(2) };
 
 	public StatusChangedDelegate statusChangedDelegate;
-	public bool showDebug = true;
 	// The running check; the host may wait on it. Its result is applied at the next Update.
 	public Task<Status> check;
 	Status mStatus = Status.PendingVerification;
