@@ -61,7 +61,7 @@ public static partial class Levels
 		back.AddComponent<SpriteRenderer>();
 		level.boundBack = back.AddComponent<BoundBack>();
 		// Serialized in a scene; Level.Awake fades it before BoundBack.Awake runs.
-		typeof(BoundBack).GetField("_renderer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(level.boundBack, back.GetComponent<SpriteRenderer>());
+		Scene.Serialized(level.boundBack, "_renderer", back.GetComponent<SpriteRenderer>());
 		level.boundBack.fadeRender = new SpriteRenderer[0];
 		return level;
 	}

@@ -258,9 +258,16 @@ public static class Scene
 		if (key == null)
 			return node.AddComponent<Text>();
 		Text text = node.AddComponent<LocalText>();
-		// The scene's serialized text, set as a scene load sets it: not through the setter.
-		typeof(Text).GetField("m_Text", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(text, key);
+		Serialized(text, "m_Text", key);
 		return text;
+	}
+
+	/// <summary>
+	/// Sets a serialized field as a scene load does: the field itself, not through a setter.
+	/// </summary>
+	public static void Serialized(Component component, string field, object value)
+	{
+		component.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(component, value);
 	}
 
 	static Button Btn(Transform parent, string name, string key, Component target, string method, object arg = null)
