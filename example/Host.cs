@@ -36,8 +36,10 @@ public class Host
 		while ((line = input.ReadLine()) != null)
 		{
 			if (!host.Run(line))
-				break;
+				return;
 		}
+		// The end of the commands leaves the game as quit does, so its prefs are written.
+		EngineLoop.SendApplicationQuit();
 	}
 
 	public void Frames(int count)

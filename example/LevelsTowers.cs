@@ -30,6 +30,10 @@ public static partial class Levels
 		level.windPower = 10;
 		level.windDelay = 1;
 		level.windDuration = 0.8f;
+		// The scrolling background that follows the camera as it moves after the tower.
+		GameObject back = Scene.Node("BackScreen", level.transform);
+		back.AddComponent<Renderer>().material = new Material();
+		back.AddComponent<BackScreenMaker>();
 		return level;
 	}
 

@@ -134,7 +134,7 @@ public static class Scene
 		win.nextGoodBtn = Btn(win.GoodKarmaHolder.transform, "NextGoodButton", "BTN_NEXT", win, "OnNextPress");
 		win.nextBtn = Btn(win.BadKarmaHolder.transform, "NextButton", "BTN_NEXT", win, "OnNextPress");
 		win.clearKarmaBtn = Btn(win.BadKarmaHolder.transform, "ClearKarmaButton", "BTN_CLEAR_KARMA", win, "OnClearKarma");
-		win.cleanText = Label(win.BadKarmaHolder.transform, "CleanText", null);
+		win.cleanText = Label(win.GoodKarmaHolder.transform, "CleanText", null);
 		win.rateBtn = Btn(w, "WinRateButton", "MENU_RATE", win, "OnRate");
 		win.lvlComplitedText = Label(w, "LevelCompleteText", null);
 		win.kittiesText = Label(w, "KittiesText", null);
@@ -142,7 +142,8 @@ public static class Scene
 		win.dieToMutchStrings = new string[] { "WIN_KILLED_1", "WIN_KILLED_2", "WIN_KILLED_3" };
 		win.cleanCarmaStrings = new string[] { "CLEAN_KARMA_1", "CLEAN_KARMA_2", "CLEAN_KARMA_3" };
 		win.karmaStrings = new string[] { "KARMA_1", "KARMA_2", "KARMA_3" };
-		win.karmaLines = new Text[] { Label(w, "KarmaLine0", null), Label(w, "KarmaLine1", null), Label(w, "KarmaLine2", null) };
+		Transform bad = win.BadKarmaHolder.transform;
+		win.karmaLines = new Text[] { Label(bad, "KarmaLine0", null), Label(bad, "KarmaLine1", null), Label(bad, "KarmaLine2", null) };
 		Transform winPets = Ui("WinPets", w);
 		win.favorites = new FavoriteHolder[5];
 		for (int i = 0; i < win.favorites.Length; i++)

@@ -38,6 +38,7 @@ namespace AppodealAds.Unity.Api
 		public const int INTERSTITIAL = 1, BANNER = 2, BANNER_BOTTOM = 4, REWARDED_VIDEO = 8, NON_SKIPPABLE_VIDEO = 16;
 
 		static int sKinds;
+		static bool sBannerShown;
 		static IInterstitialAdListener sInterstitial;
 		static IBannerAdListener sBanner;
 		static IRewardedVideoAdListener sRewarded;
@@ -46,7 +47,7 @@ namespace AppodealAds.Unity.Api
 		static int Kind(int type) { return type == BANNER_BOTTOM ? BANNER : type; }
 		static string Name(int t) { return t == INTERSTITIAL ? "interstitial" : t == REWARDED_VIDEO ? "rewarded video" : t == BANNER_BOTTOM ? "banner bottom" : t == BANNER ? "banner" : t.ToString(); }
 
-		public static void initialize(string appKey, int adTypes) { sKinds = adTypes; Log("initialize " + adTypes); }
+		public static void initialize(string appKey, int adTypes) { sKinds = adTypes; sBannerShown = false; Log("initialize " + adTypes); }
 		public static void disableLocationPermissionCheck() { Log("disableLocationPermissionCheck"); }
 		public static void muteVideosIfCallsMuted(bool value) { Log("muteVideosIfCallsMuted " + value); }
 		public static void onResume() { Log("onResume"); }
@@ -80,12 +81,19 @@ namespace AppodealAds.Unity.Api
 					}
 					break;
 				case BANNER:
+					sBannerShown = true;
 					if (sBanner != null) sBanner.onBannerShown();
 					break;
 			}
 			return true;
 		}
 
-		public static void hide(int adType) { Log("hide " + Name(adType)); }
+		// Logs only when a banner was showing, as hiding a hidden banner changes nothing.
+		public static void hide(int adType)
+		{
+			if (sBannerShown)
+				Log("hide " + Name(adType));
+			sBannerShown = false;
+		}
 	}
 }

@@ -123,11 +123,14 @@ public class LevelsTowersTests
 			game.Run("press TowerBase", "drag 560 640", "wait 4", "release");
 			game.Ends(State.Lose, "LoseMenu");
 			game.Restart();
-			game.Run("press Tower", "drag 500 640");
+			game.Run("press Tower", "drag 500 640", "release", "wait 0.2");
 			Assert.Equal(State.Play, Now);
-			game.Run("drag 640 640", "wait 0.05");
+			float cameraX = Camera.main.transform.position.x;
+			Assert.InRange(cameraX, 50, 140);
+			Assert.Equal(cameraX, Current.GetComponentInChildren<BackScreenMaker>().transform.position.x);
+			game.Run("press Tower", "drag 640 640", "wait 0.05");
 			Assert.Equal(State.Win, Now);
-			Assert.Equal(28, Current.progress.GetValue());
+			Assert.Equal(38, Current.progress.GetValue());
 			game.Run("wait 0.5");
 			game.Ends(State.Win, "WinMenu");
 		}

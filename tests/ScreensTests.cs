@@ -44,7 +44,7 @@ public class ScreensTests
 			Assert.Equal(GameController.GameState.Play, GameController.Instance.gameState);
 			Assert.StartsWith("L1_", GameController.Instance.currentLevel.name);
 			Assert.True(game.Logged("[Analytics] LevelStart 1"));
-			Assert.True(game.Logged("[Ads] hide banner"));
+			Assert.True(game.Logged("[Ads] show banner bottom Menu"));
 		}
 	}
 
@@ -309,6 +309,8 @@ public class ScreensTests
 			Assert.Contains("LevelCompleteText: LEVEL 1 COMPLETE", screen);
 			Assert.Matches("KittiesText: [^\n]*\\b1 [A-Z]+[^S\\s]\\b", screen);
 			Assert.True(GUIController.Instance.winBadKarmaMenu.BadKarmaHolder.activeSelf);
+			Assert.Contains("KarmaLine0:", screen);
+			Assert.DoesNotContain("CleanText:", screen);
 			Assert.False(GUIController.Instance.winBadKarmaMenu.rateBtn.gameObject.activeSelf);
 			Assert.True(game.Logged("[Analytics] LevelComplete 1"));
 			game.Run("send WinMenu EndAnim", "tap NextButton", "wait 0.1");
@@ -381,6 +383,9 @@ public class ScreensTests
 			Assert.Equal(0, PlayerInfo.Instance.currentFaforite.GetValue());
 			WinBadKarmaMenu win = GUIController.Instance.winBadKarmaMenu;
 			Assert.True(win.GoodKarmaHolder.activeSelf);
+			string screen = game.Show();
+			Assert.Contains("CleanText:", screen);
+			Assert.DoesNotContain("KarmaLine", screen);
 			Assert.Equal(1, win.favorites.Count(f => f.isResurected));
 			game.Run("wait 0.3");
 			Assert.Equal(2, win.favorites.Count(f => f.isResurected));
