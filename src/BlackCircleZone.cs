@@ -217,15 +217,18 @@ public class BlackCircleZone : GameZone
 			if (prefab != null)
 				Generate ();
 			else {
-				// Generate is called with the base radius, zero time and no dying state, and the
-				// live values are put back after it returns.
+				// Generate copies this object, called with the base radius, zero time and no dying
+				// state; the live values are put back after it returns, and this stays shown.
 				float tmpRadius = radius;
 				float tmpTime = time;
 				bool stopDying = tryToDie;
 				radius = basicRadius;
 				time = 0;
 				tryToDie = false;
+				prefab = this;
 				Generate ();
+				prefab = null;
+				gameObject.SetActive (true);
 				radius = tmpRadius; time = tmpTime; tryToDie = stopDying;
 			}
 		}

@@ -213,14 +213,18 @@ public class BlackCircleZoneCanInvPos : GameZone
             else
             {
                 // Generate copies this object, so radius, time and the dying flag are reset to
-                // their starting values for the copy and restored on this instance afterwards.
+                // their starting values for the copy and restored on this instance afterwards,
+                // which stays shown.
                 float beforeRadius = radius;
                 float beforeTime = time;
                 bool beforeTryToDie = tryToDie;
                 radius = basicRadius;
                 time = 0;
                 tryToDie = false;
+                prefab = this;
                 Generate();
+                prefab = null;
+                gameObject.SetActive(true);
                 radius = beforeRadius;
                 time = beforeTime;
                 tryToDie = beforeTryToDie;

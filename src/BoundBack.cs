@@ -21,16 +21,17 @@ public class BoundBack : MonoBehaviour
 		isFirstRescale = true;
 		var mainCameraPos = Camera.main.transform.position;
 		Camera.main.transform.position = Vector3.zero;
-		var leftTop = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height - bannerSize));
-		// The corner is taken relative to the origin, so doubling it gives the full width and
-		// height.
+		var leftTop = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height - bannerSize / 2));
+		// The corner is taken relative to the origin, so doubling it gives the full width and the
+		// height above the banner.
 		var backSize = 2*leftTop;
 		// Divide by the unscaled sprite size so the scale maps it onto that area: a 2-unit sprite
 		// on a 10-unit screen gets scale 5.
 		tmpScale.Set(backSize.x / default_size.x, backSize.y / default_size.y, 1);
 		transform.localScale = tmpScale;
 
-		transform.position = bannerPosShift;
+		// bannerPosShift is in screen pixels: the centre of the area above the banner.
+		transform.position = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width / 2f, Screen.height / 2f, 0) + bannerPosShift);
 		Camera.main.transform.position = mainCameraPos;
 	}
 
@@ -45,6 +46,8 @@ public class BoundBack : MonoBehaviour
 		if (!isFirstRescale) {
 			isFirstRescale = true;
 			_renderer = GetComponent<SpriteRenderer>();
+			// Scale is reset to one before reading bounds, so default_size is the unscaled size.
+			transform.localScale = Vector3.one;
 			default_size = _renderer.bounds.size;
 			// Avoid dividing by zero in updateScale when the sprite has no size.
 			if (default_size.x <= 0) {

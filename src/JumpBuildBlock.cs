@@ -167,7 +167,7 @@ public class JumpBuildBlock : GameZone {
 						nextAngle = 180f;
 					} else if(((int)nextAngle) >= 135 && ((int)nextAngle) < 225) {
 						nextAngle = 270f;
-					} else if(((int)nextAngle) >= 225 && ((int)nextAngle) < 315) {
+					} else if(((int)nextAngle) >= 225 && ((int)nextAngle) < 360) {
 						nextAngle = 360f;
 					}
 				} else {

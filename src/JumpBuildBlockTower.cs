@@ -103,10 +103,10 @@ public class JumpBuildBlockTower : JumpBuildBlock {
 		
 		float camMinH = Singleton<GameController>.Instance.currentLevel.GetCameraMinH();
 		
-		// Recycled once it falls a full block size below the camera's lowest edge; the update
-		// continues this frame after that.
+		// Recycled once it falls a full block size below the camera's lowest edge.
 		if(tmpPos.y <= (camMinH - maxSize - cameraShiftDieDst)) {
 			ReturnToPool();
+			return;
 		}
 		
 		//Blow UP DA CUBE

@@ -269,14 +269,6 @@ public class Level : MonoBehaviour
 			}
 			isFirstCheckTapped = true;
 		}
-		else if(isFirstCheckTapped)
-		{
-			GameZone hitZone = Singleton<TapController>.Instance.GetHitZoneBlack();
-			if(hitZone != null)
-			{
-				isFirstZoneTapped = true;
-			}
-		}
 		else if(Input.GetMouseButtonUp(0))
 		{
 			GameZone hitZone = Singleton<TapController>.Instance.GetHitZoneBlack();
@@ -285,6 +277,14 @@ public class Level : MonoBehaviour
 				isFirstZoneTapped = true;
 			}
 			isFirstCheckTapped = false;
+		}
+		else if(isFirstCheckTapped)
+		{
+			GameZone hitZone = Singleton<TapController>.Instance.GetHitZoneBlack();
+			if(hitZone != null)
+			{
+				isFirstZoneTapped = true;
+			}
 		}
 	}
 }

@@ -192,7 +192,8 @@ public class Level13 : Level
 			}
 			else
 			{
-				this.WinGame();
+				// Out of view within winTime of the first tap loses too.
+				this.LoseGame();
 			}
 		}
 	}

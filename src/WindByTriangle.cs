@@ -28,6 +28,11 @@ public class WindByTriangle : MonoBehaviour {
         power = 0;
     }
 
+    void OnDestroy()
+    {
+        Destroy(roadMaterial);
+    }
+
     public void MakeWind(float _power, float _duration)
     {
         power = _power;
@@ -55,7 +60,7 @@ public class WindByTriangle : MonoBehaviour {
         float absPower = Mathf.Abs(currPower);
 
         // Alpha is 20 times the power, so 0.02 gives 0.4 and 0.05 or more is fully opaque.
-        if (absPower < 0.5f)
+        if (absPower < 0.05f)
         {
             float p = absPower*20;
             roadMaterial.color = new Color(1,1,1,p);

@@ -106,6 +106,42 @@ public class LevelsBlocksTests
 	}
 
 	/// <summary>
+	/// With a longer wait before the countdown, a tower that leaves the view within it loses too.
+	/// </summary>
+	[Fact]
+	public void BlockTowerLeavingTheViewBeforeWinTimeLoses()
+	{
+		using (Launch game = Launch.Start(8))
+		{
+			((Level13)Current).winTime = 10;
+			game.Run("tap 100 300", "wait 7");
+			game.Ends(GameController.GameState.Lose, "LoseMenu");
+		}
+	}
+
+	/// <summary>
+	/// A block given back to a full pool, and the blocks of a cleared pool, leave the scene.
+	/// </summary>
+	[Fact]
+	public void BlocksThatAFullOrClearedPoolDoesNotKeepLeaveTheScene()
+	{
+		using (Launch game = Launch.Start(8))
+		{
+			Pools.JumpBuildBlockPool pool = Current.GetComponentInChildren<Pools.JumpBuildBlockPool>();
+			GameObject extra = pool.GetObject(Current.transform).gameObject, kept = pool.GetObject(Current.transform).gameObject;
+			pool.poolSize = 1;
+			pool.AddToPool(kept.GetComponent<JumpBuildBlock>());
+			pool.AddToPool(extra.GetComponent<JumpBuildBlock>());
+			game.Run("wait 0.02");
+			Assert.True(extra == null);
+			Assert.False(kept == null);
+			pool.ClearPool();
+			game.Run("wait 0.02");
+			Assert.True(kept == null);
+		}
+	}
+
+	/// <summary>
 	/// The countdown starts winTime after the first tap; a block that fell out of view goes back to
 	/// its pool and comes again as the next waiting block.
 	/// </summary>

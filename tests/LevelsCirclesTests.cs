@@ -61,6 +61,65 @@ public class LevelsCirclesTests
 		}
 	}
 
+	/// <summary>
+	/// A tap beside the circle while it is still growing: the circle that then grows under the
+	/// released pointer has not been touched, so nothing fades.
+	/// </summary>
+	[Fact]
+	public void ACircleGrowingUnderAReleasedPointerIsNotTouched()
+	{
+		using (Launch game = Launch.Start(0))
+		{
+			Assert.True(Circle().radius < 145);
+			game.Run("tap 505 640", "wait 1");
+			Assert.Equal(150, Circle().radius);
+			Assert.False(Current.isFirstZoneTapped);
+			Assert.Equal(0f, Current.fadeWhiteFactor);
+			Assert.Equal(GameController.GameState.Play, GameController.Instance.gameState);
+		}
+	}
+
+	/// <summary>
+	/// The background fills the screen above the 32-pixel banner, whatever the camera's size and
+	/// the scale the background was placed with.
+	/// </summary>
+	[Fact]
+	public void TheBackgroundFillsTheScreenAboveTheBanner()
+	{
+		using (Launch game = new Launch())
+		{
+			GameController.Instance.lvlPrefabs[0].boundBack.transform.localScale = new Vector3(2, 2, 1);
+			game.Play(0);
+			Bounds back = Current.boundBack.GetBounds();
+			Assert.Equal(new Vector3(-360, -608, 0), back.min);
+			Assert.Equal(new Vector3(360, 640, 0), back.max);
+			Camera.main.orthographicSize = 6.4f;
+			game.Run("wait 0.02");
+			back = Current.boundBack.GetBounds();
+			Assert.Equal(-6.08f, back.min.y, 4);
+			Assert.Equal(6.4f, back.max.y, 4);
+		}
+	}
+
+	/// <summary>
+	/// A zone without a prefab copies itself, with its starting radius, and stays on the screen.
+	/// </summary>
+	[Theory]
+	[InlineData(1)]
+	[InlineData(14)]
+	public void AZoneWithoutAPrefabSpawnsACopyOfItself(int index)
+	{
+		using (Launch game = Launch.Start(index))
+		{
+			GameZone zone = Object.FindObjectsOfType<GameZone>().First(z => z.name.StartsWith("Circle"));
+			zone.SetPrefab(null, Current, 0);
+			zone.SpawnClone();
+			GameZone copy = Object.FindObjectsOfType<GameZone>().Single(z => z.name.StartsWith(zone.name) && z != zone);
+			Assert.True(zone.gameObject.activeSelf && copy.gameObject.activeSelf);
+			Assert.Equal(Current.transform, copy.transform.parent);
+		}
+	}
+
 	[Fact]
 	public void TapCirclesIsLostOnTheWhiteCircleAndWonAtFivePoints()
 	{

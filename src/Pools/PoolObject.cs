@@ -96,7 +96,7 @@ namespace Pools
             // At capacity the object is not stored.
             if (pool.Count >= poolSize)
             {
-                Destroy(obj);
+                Destroy(obj.gameObject);
             }
             else
             {
@@ -109,7 +109,7 @@ namespace Pools
         {
             foreach (var obj in pool)
             {
-                Destroy(obj);
+                Destroy(obj.gameObject);
             }
 
             pool.Clear();
