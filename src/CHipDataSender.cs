@@ -191,6 +191,7 @@ public class CHipDataSender : MonoBehaviour
         string screenShotStoragePath = ScreenShotName();
         File.WriteAllBytes(screenShotStoragePath, array);
 
+#if UNITY_ANDROID
         AndroidJavaClass jc = new AndroidJavaClass("android.net.Uri");
         AndroidJavaObject jo = jc.CallStatic<AndroidJavaObject>("parse", "file:///" + screenShotStoragePath);
 
@@ -206,6 +207,7 @@ public class CHipDataSender : MonoBehaviour
         AndroidJavaObject jo2 = jc2.GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaObject chooser = jc1.CallStatic<AndroidJavaObject>("createChooser", intent, "share via");
         jo2.Call("startActivity", chooser);
+#endif
     }
 
     private void ShareCancelEvent()
@@ -287,6 +289,7 @@ public class CHipDataSender : MonoBehaviour
                 }
             }
             screenShot.Apply();
+            Destroy(watermarkSc);
         }
 
         return screenShot;

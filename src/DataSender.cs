@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -41,17 +42,19 @@ public class DataSender : MonoBehaviour
 
     /// <summary>
     /// Overwrites the same file each time and sends it as EXTRA_STREAM, with the text as both
-    /// subject and body. The callback is not run here.
+    /// subject and body. The callback is not run here. The screen is read once the frame is drawn.
     /// </summary>
-    void SendTWMess()
+    IEnumerator SendTWMess()
     {
-
+        yield return new WaitForEndOfFrame();
         Texture2D gScreen = GetScreenshot();
         byte[] _bytes = gScreen.EncodeToPNG();
+        Destroy(gScreen);
         string fileName = ScreenShotName();
 
         System.IO.File.WriteAllBytes(fileName, _bytes);
 
+#if UNITY_ANDROID
         AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
         AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file:///" + fileName);
 
@@ -68,6 +71,7 @@ public class DataSender : MonoBehaviour
 
         AndroidJavaObject jChooser = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, "share via");
         currentActivity.Call("startActivity", jChooser);
+#endif
     }
 
     void ShareCancelEvent()
@@ -145,6 +149,7 @@ public class DataSender : MonoBehaviour
                 }
             }
             screenImage.Apply();
+            Destroy(waterTexture);
         }
 
         return screenImage;

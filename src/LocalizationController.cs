@@ -74,6 +74,7 @@ public class LocalizationController : Singleton<LocalizationController>
 			while ( !www.isDone )
 				System.Threading.Thread.Sleep( 20 );
 			fileLocals = www.text;
+			www.Dispose();
 		}
 		else
 			fileLocals = File.ReadAllText( filePath );

@@ -316,9 +316,9 @@ public class LoseMenu : MonoBehaviour {
 		string tipsKey = "LEVEL_ID" + GameController.Instance.currentLevel.levelLocalizationID + "_TIPS_" + currRound;
 		string tipsStr = LocalizationController.Instance.GetStr(tipsKeyP);
 		bool isShowTips = false;
-		// The key is built ending in "{*}", so this branch never runs; the plain key is what is
-		// looked up.
-		if(!tipsKeyP.EndsWith("{*}")) {
+		// A missing tagged tip comes back as its key, ending in the favorite's tag; then the plain
+		// key is looked up.
+		if(!tipsStr.EndsWith(PlayerInfo.Instance.favoriteTag)) {
 			isShowTips = true;
 		} else {
 			tipsStr = LocalizationController.Instance.GetStr(tipsKey);

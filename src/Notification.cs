@@ -18,10 +18,12 @@ public class Notification : Singleton<Notification>
     
     public override void AfterInitInstance()
     {
+#if UNITY_ANDROID
         if (nativeObj == null)
         {
             nativeObj = new AndroidJavaObject("com.retroplugin.localnotify.Notification");
         }
+#endif
     }
 
     public void RequestForLocalNotify()
@@ -31,11 +33,15 @@ public class Notification : Singleton<Notification>
 
     public void MakeNotification(string name, string title, string label, int millisecond, int notifyID )
     {
+#if UNITY_ANDROID
         nativeObj.CallStatic("SheduleNotification", name, title, label, millisecond, notifyID);
+#endif
     }
 
     public void ClearNotification()
     {
+#if UNITY_ANDROID
         nativeObj.CallStatic("ClearNotification");
+#endif
     }
 }

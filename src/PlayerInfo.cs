@@ -127,6 +127,7 @@ public class PlayerInfo : Singleton<PlayerInfo>
 		string eventName = "devise_info";
 		IDictionary<string, object> eventValue = new Dictionary<string, object>();
 
+		DeviceName = SystemInfo.deviceType;
 		eventValue.Add("device_name", DeviceName);
 		eventValue.Add("device_ID", SystemInfo.deviceModel);
 

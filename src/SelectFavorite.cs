@@ -78,6 +78,8 @@ public class SelectFavorite : MonoBehaviour
 			// Fade takes two seconds to reach full white.
 			fadeWhiteFactor += Time.deltaTime / 2;
 			if(fadeWhiteFactor >= 1f) {
+				// The end of the fade runs once.
+				isStartFadeOut = false;
 				// First-ever round shows a random joke instead of going straight to the level; the
 				// animator is expected to call ToGameMenu afterwards.
 				if(PlayerInfo.Instance.totalRound <= 0) {

@@ -26,7 +26,7 @@ public class Utils {
 	public static string floatToStringTime(float time)
 	{
 		// For example, 5.5 gives "05.50", shown as "05:50".
-		string result = time.ToString("00.00");
+		string result = time.ToString("00.00", System.Globalization.CultureInfo.InvariantCulture);
 
 		result = result.Replace('.', ':');	
 		return result;
@@ -34,13 +34,13 @@ public class Utils {
 
 	public static string floatToStringSecondTime(float time)
 	{
-		// For example, 75.4 rounds to 75, giving "1:15".
+		// For example, 75.4 rounds to 75, giving "1:15", and 65 gives "1:05".
 		int roundVall = (int)Mathf.Round(time);
 
 		int minutos = roundVall / 60;
 		int segundos = roundVall % 60;
 
-		string result = minutos + ":" + segundos;
+		string result = minutos + ":" + segundos.ToString("00");
 		return result;
 	}
 

@@ -26,6 +26,9 @@ namespace UnityEngine
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 	}
 
+	// Yielded by a coroutine: the rest runs at a later step of the loop.
+	public sealed class WaitForEndOfFrame { }
+
 	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;

@@ -173,5 +173,7 @@ namespace UnityEngine
 		public bool isDone => true;
 
 		public string text => Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
+
+		public void Dispose() { }
 	}
 }

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
-	public enum DeviceType { Unknown }
+	public enum DeviceType { Unknown, Handheld }
 	public enum RuntimePlatform { WindowsEditor, LinuxPlayer, Android, IPhonePlayer }
 	public enum SystemLanguage { English, French, German, Italian, Portuguese, Russian, Spanish, Ukrainian, Chinese, Japanese, Korean, Unknown }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -83,6 +83,7 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceModel => "StandIn Device";
+		public static DeviceType deviceType => DeviceType.Handheld;
 	}
 
 	public static class Debug

@@ -38,6 +38,13 @@ public class ScreensTests
 			Assert.Contains("screen FavoriteMenu:", game.Show());
 			game.Run("send FavoriteMenu SelectCharacter 1", "wait 2.1");
 			Assert.Equal("{G}", PlayerInfo.Instance.favoriteTag);
+			// The joke is drawn once, not again each frame.
+			string joke = GUIController.Instance.favoriteMenu.onlyBecoseText.text;
+			for (int i = 0; i < 10; i++)
+			{
+				game.Run("wait 0.0167");
+				Assert.Equal(joke, GUIController.Instance.favoriteMenu.onlyBecoseText.text);
+			}
 			Assert.Contains("OnlyBecauseText: ", game.Show());
 			Assert.Equal(GameController.GameState.Menu, GameController.Instance.gameState);
 			game.Run("send FavoriteMenu ToGameMenu", "wait 0.1");
@@ -416,7 +423,7 @@ public class ScreensTests
 			PlayerInfo.Instance.lvl = last;
 			game.Play(last);
 			PlayerInfo.Instance.totalStatistic.lvlStats[0].isPlayed = true;
-			PlayerInfo.Instance.totalStatistic.lvlStats[0].time = 50f;
+			PlayerInfo.Instance.totalStatistic.lvlStats[0].time = 65f;
 			PlayerInfo.Instance.totalStatistic.lvlStats[1].isPlayed = true;
 			PlayerInfo.Instance.totalStatistic.lvlStats[1].time = 10f;
 			GUIController.Instance.loseMenu.OnSkipPressFake();
@@ -424,6 +431,7 @@ public class ScreensTests
 			string screen = game.Show();
 			Assert.Contains("screen ComplitedMenu:", screen);
 			Assert.Contains("HardestLevel: 0", screen);
+			Assert.Contains("HardestLevelTime: 1:05", screen);
 			Assert.Contains("SimplestLevel: " + (PlayerInfo.Instance.totalStatistic.lvlStats[last].isPlayed ? last : 1), screen);
 			Assert.True(game.Logged("[Analytics] GameOver"));
 			game.Run("send ComplitedMenu EndAnim", "tap CompletedRateButton", "tap CompletedShareButton", "wait 1.6");
