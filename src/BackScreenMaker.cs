@@ -10,7 +10,7 @@ public class BackScreenMaker : BoundBack {
 		// visible world size. The position is restored below.
 		Camera.main.transform.position=Vector3.zero;
 
-		Vector3 ss = Camera.main.ScreenToWorldPoint (new Vector2 ((float)Screen.width, (float)Screen.height));
+		Vector3 ss = Camera.main.ScreenToWorldPoint (new Vector2 (Screen.width, Screen.height));
 		// Doubled to the full visible size. For example, an orthographic half-width of 5 gives 10;
 		// with default_size.x = 2 the x scale is 5.
 		Vector2 tt = 2 * ss;

@@ -259,14 +259,14 @@ public class CHipDataSender : MonoBehaviour
             Texture2D watermarkSc = Instantiate(watermark);
             if (Screen.width > Screen.height)
             {
-                float scale4mQuad = (float)Screen.width / (float)watermarkSc.width;
-                scale4mQuad = Mathf.Min(scale4mQuad, (float)Screen.height / (float)watermarkSc.height);
+                float scale4mQuad = (float)Screen.width / watermarkSc.width;
+                scale4mQuad = Mathf.Min(scale4mQuad, (float)Screen.height / watermarkSc.height);
                 TextureScale.Bilinear(watermarkSc, (int)((watermarkSc.width * scale4mQuad)/3.5f), (int)((watermarkSc.height * scale4mQuad) / 3.5f));
             }
             else
             {
-                float scale4mQuad = (float)Screen.width / (float)watermarkSc.width;
-                scale4mQuad = Mathf.Min(scale4mQuad, (float)Screen.height / (float)watermarkSc.height);
+                float scale4mQuad = (float)Screen.width / watermarkSc.width;
+                scale4mQuad = Mathf.Min(scale4mQuad, (float)Screen.height / watermarkSc.height);
                 TextureScale.Bilinear(watermarkSc, (int)((watermarkSc.width * scale4mQuad) / 2.75f), (int)((watermarkSc.height * scale4mQuad) / 2.75f));
             }
 

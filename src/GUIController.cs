@@ -43,7 +43,7 @@ public class GUIController : Singleton<GUIController>
         SetMainMenuActive();
         // GPlaySignBefore is written as 1 only after a successful sign-in. Later launches then try
         // to sign in automatically.
-        isUserSignBefore = PlayerPrefs.GetInt("GPlaySignBefore") == 1 ? true : false;
+        isUserSignBefore = PlayerPrefs.GetInt("GPlaySignBefore") == 1;
         if (isUserSignBefore)
             TryToAuthenticateGooglePlay();
     }

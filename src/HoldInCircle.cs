@@ -94,7 +94,7 @@ public class HoldInCircle : Taps
 		switch(level.taskType)
 		{
 		case Level.TaskType.TASK_TIME:
-			level.startCountingTime = (BoolEnc)true;
+			level.startCountingTime = true;
 			break;
 		case Level.TaskType.TASK_SCORE:
 			level.AddScore(scoreForTap);
@@ -104,16 +104,16 @@ public class HoldInCircle : Taps
 	
 	public void OnMove()
 	{
-		level.startCountingTime = (BoolEnc)true;
+		level.startCountingTime = true;
 	}
 
 	public void OnMoveToBad()
 	{
-		level.startCountingTime = (BoolEnc)false;
+		level.startCountingTime = false;
 	}
 
 	public void OnRelease()
 	{
-		level.startCountingTime = (BoolEnc)false;
+		level.startCountingTime = false;
 	}
 }

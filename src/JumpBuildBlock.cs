@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class JumpBuildBlock : GameZone {
 
-	protected UnityEngine.Quaternion tmpQuterion;
+	protected Quaternion tmpQuterion;
 	protected float jumpSpeed = 5;
 	protected float maxJumpPower = 3;
 	protected bool isJump = true;

@@ -81,8 +81,8 @@ public class Level : MonoBehaviour
         foreach (GameZone i in gameZones)
             SpawnGameZone(i,0);
         
-        progress = (IntEnc)0;
-        startCountingTime = (BoolEnc)false;
+        progress = 0;
+        startCountingTime = false;
 
         switch (taskType)
         {
@@ -92,14 +92,14 @@ public class Level : MonoBehaviour
                     
                     // For time tasks progress counts down in milliseconds from limit. AddTime(0)
                     // only refreshes the label.
-                    progress = (IntEnc)limit;
+                    progress = limit;
                     AddTime(0);
                     break;
                 case TaskType.TASK_SCORE:
                     Singleton<GUIController>.Instance.gameMenu.scoreText.gameObject.SetActive(true);
                     Singleton<GUIController>.Instance.gameMenu.timeText.gameObject.SetActive(false);
 
-                    progress = (IntEnc)0;
+                    progress = 0;
                     AddScore(0);
                     break;
         }
@@ -151,16 +151,16 @@ public class Level : MonoBehaviour
 
 	public void AddScore(int v)
 	{
-		progress += (IntEnc)v;
+		progress += v;
 		
 		Singleton<GUIController>.Instance.gameMenu.SetScore(progress.GetValue());
 	}
 
 	public void AddTime(float v)
 	{
-		progress += (IntEnc)((int)(v*1000f));
+		progress += (int)(v*1000f);
 		// Time never goes below zero, so the <= 0 win check below is reached and stops there.
-		if(progress.GetValue() < 0) progress = (IntEnc)0;
+		if(progress.GetValue() < 0) progress = 0;
 		
 		Singleton<GUIController>.Instance.gameMenu.SetTime(progress.GetValue());
 	}

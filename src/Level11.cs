@@ -23,7 +23,7 @@ public class Level11 : Level {
 		case Level.TaskType.TASK_TIME:
 			Singleton<GUIController>.Instance.gameMenu.scoreText.gameObject.SetActive (false);
 			Singleton<GUIController>.Instance.gameMenu.timeText.gameObject.SetActive (true);
-			progress = (IntEnc)timeForLvl;
+			progress = timeForLvl;
 			AddTime (0);
 			break;
 		}

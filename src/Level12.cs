@@ -25,18 +25,18 @@ public class Level12 : Level {
 	void Start () {
 		// Needs a child named "Zones"; its children are the tap targets for the nearest-block
 		// fallback.
-		zoneHolder = base.transform.Find ("Zones").transform;
+		zoneHolder = transform.Find ("Zones");
 		switch (taskType) {
 		case Level.TaskType.TASK_TIME:
 			Singleton<GUIController>.Instance.gameMenu.scoreText.gameObject.SetActive (false);
 			Singleton<GUIController>.Instance.gameMenu.timeText.gameObject.SetActive (true);
-			progress = (IntEnc)limit;
+			progress = limit;
 			AddTime (0);
 			break;
 		case Level.TaskType.TASK_SCORE:
 			Singleton<GUIController>.Instance.gameMenu.scoreText.gameObject.SetActive (true);
 			Singleton<GUIController>.Instance.gameMenu.timeText.gameObject.SetActive (false);
-			progress = (IntEnc)0;
+			progress = 0;
 			AddScore (0);
 			break;
 		}

@@ -98,7 +98,7 @@ public class Level13 : Level
 
 			// The start side is chosen at random between -boundZone and +boundZone. The block is
 			// raised by half its height so its bottom rests on the spawn line.
-			this.lastSpawnBlock.SpawnMe (new JumpBuildBlock.JumpCallback(this.SpawnByTap), Random.Range (-1f, 1f) >= 0 ? -boundZone : boundZone, currCamTopCoords + this.lastSpawnBlock.GetBound().size.y / 2);
+			this.lastSpawnBlock.SpawnMe (this.SpawnByTap, Random.Range (-1f, 1f) >= 0 ? -boundZone : boundZone, currCamTopCoords + this.lastSpawnBlock.GetBound().size.y / 2);
             this.spawnPrevLastH = currCamTopCoords;
         }
 	}

@@ -26,7 +26,7 @@ public class Level15 : Level
 	{
         // The level requires a child named "Zones". Its children are the targets for near-miss
         // taps.
-        this.zoneHolder = transform.Find("Zones").transform;
+        this.zoneHolder = transform.Find("Zones");
 
 		switch (taskType)
 		{

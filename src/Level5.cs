@@ -29,7 +29,7 @@ public class Level5 : Level
 				{
 					// Each call returns a fresh copy. An index out of range, or any other failure,
 					// lands in the catch and returns null.
-					return (GameZone)Instantiate (tmpZones[time]);
+					return Instantiate (tmpZones[time]);
 				}
 				catch (Exception)
 				{
@@ -56,7 +56,7 @@ public class Level5 : Level
 		}
 
 		// The copy is parented under tmpSafedZone so that ClearSavedZone can destroy it.
-		BlackCircleZone block = (BlackCircleZone)Instantiate (nextZone);
+		BlackCircleZone block = Instantiate (nextZone);
 		block.transform.SetParent (Singleton<GameController>.Instance.tmpSafedZone.transform);
 		// The static counter keeps the names unique across every save.
 		block.name = "tmpZone" + (++IDtmp);

@@ -190,7 +190,7 @@ public class LevelBalanceTower : Level
         tmpWindForce.x = this.wind.currPower * 10;
         Vector3 forcePoint = this.tower.transform.position;
         forcePoint.y = winPlane.transform.position.y;
-        this.tower.GetRigidbody2D().AddForceAtPosition((Vector2)tmpWindForce, forcePoint);
+        this.tower.GetRigidbody2D().AddForceAtPosition(tmpWindForce, forcePoint);
     
         if (Input.GetMouseButtonDown(0))
         {

@@ -31,7 +31,7 @@ public class LevelCrossCenter : Level {
             Singleton<GUIController>.Instance.gameMenu.scoreText.gameObject.SetActive(true);
             Singleton<GUIController>.Instance.gameMenu.timeText.gameObject.SetActive(false);
             // Score starts at zero here no matter what taskType Awake set up.
-            progress = (IntEnc) 0;
+            progress = 0;
             AddScore(0);
 
             // The pool is built before SpawnBlocks, which reads it on its first call.

@@ -174,7 +174,7 @@ public class PlayerInfo : Singleton<PlayerInfo>
 			repeatTimes = 0;
 			favorite = (SelectFavorite.Favorite)SPlayerPrefs.GetInt("_favorite", 0);
 			favorite = SelectFavorite.Favorite.FAVORITE_NONE;
-			isRate = PlayerPrefs.GetInt("isRate") == 1 ? true : false;
+			isRate = PlayerPrefs.GetInt("isRate") == 1;
 			// Missing saved values start at 0.
 			lvl = IntEnc.DeSerializeFromStr("lvl",0);
 			gameComplited = IntEnc.DeSerializeFromStr("gameComplited",0);

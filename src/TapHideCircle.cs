@@ -91,7 +91,7 @@ public class TapHideCircle : Taps
 		switch(level.taskType)
 		{
 		case Level.TaskType.TASK_TIME:
-			level.startCountingTime = (BoolEnc)true;
+			level.startCountingTime = true;
 			break;
 		case Level.TaskType.TASK_SCORE:
 			level.AddScore(scoreForTap);
@@ -114,11 +114,11 @@ public class TapHideCircle : Taps
 
 	public void OnMoveToBad()
 	{
-		level.startCountingTime = (BoolEnc)false;
+		level.startCountingTime = false;
 	}
 
 	public void OnRelease()
 	{
-		level.startCountingTime = (BoolEnc)false;
+		level.startCountingTime = false;
 	}
 }

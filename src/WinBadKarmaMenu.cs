@@ -232,7 +232,7 @@ public class WinBadKarmaMenu : MonoBehaviour
 
     public void OnShareCompleted(bool isCompleted)
     {
-        if (isCompleted == true)
+        if (isCompleted)
         {
             ResetKarma();
         }

@@ -72,7 +72,7 @@ public class WindByTriangle : MonoBehaviour {
         // instead, reversing the visible direction.
         if (currPower > 0)
         {                
-            triangleRoad.transform.localScale = new Vector3(roadDefScale.x, roadDefScale.y, roadDefScale.z);
+            triangleRoad.transform.localScale = roadDefScale;
             roadMaterial.mainTextureOffset += new Vector2(-currPower * 0.05f, 0);
         }
         else if (currPower < 0)
