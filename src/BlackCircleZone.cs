@@ -151,10 +151,9 @@ public class BlackCircleZone : GameZone
 					tmpZoneToClone.dtsPoint = tmpZoneToClone.transform.position;
 					break;
 				case SpawnState.POS_RND_MOVE:
-					Vector3 tmpPos = transform.position;
 					// Up to five tries to pick a point at least two radii from the current zone.
 					for (int i = 0; i < 5; i++) {
-						if(Vector3.Distance(tmpPos, rndPoint) < 2*prefab.radius)
+						if(Vector3.Distance(transform.position, rndPoint) < 2*prefab.radius)
 							rndPoint = parentLvl.GetRndInZoneBound (prefab.radius);
 						else
 							break;
@@ -168,9 +167,8 @@ public class BlackCircleZone : GameZone
 					}
 					break;
 				case SpawnState.POS_RND_NO_MOVE:
-					Vector3 tmpPos2 = transform.position;
 					for (int i = 0; i < 5; i++) {
-						if(Vector3.Distance(tmpPos2, rndPoint) < 2*prefab.radius)
+						if(Vector3.Distance(transform.position, rndPoint) < 2*prefab.radius)
 							rndPoint = parentLvl.GetRndInZoneBound (prefab.radius);
 						else
 							break;
@@ -179,9 +177,8 @@ public class BlackCircleZone : GameZone
 					tmpZoneToClone.dtsPoint = tmpZoneToClone.transform.position;
 					break;
 				case SpawnState.POS_RND_MOVE_RND:
-					Vector3 tmpPos3 = transform.position;
 					for (int i = 0; i < 5; i++) {
-						if(Vector3.Distance(tmpPos3, rndPoint) < 2*prefab.radius)
+						if(Vector3.Distance(transform.position, rndPoint) < 2*prefab.radius)
 							rndPoint = parentLvl.GetRndInZoneBound (prefab.radius);
 						else
 							break;

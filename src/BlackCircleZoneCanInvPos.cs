@@ -142,13 +142,11 @@ public class BlackCircleZoneCanInvPos : GameZone
                     break;
                 case SpawnState.POS_RND_MOVE:
 
-                    Vector3 pos0 = this.transform.position;
-                    Vector3 pos1 = newPos;
                     // If the random spot would overlap the current circle, the new one is placed
                     // at the point mirrored through the origin, e.g. (3, 4) becomes (-3, -4).
-                    if (Vector3.Distance(pos0, pos1) < 2f * prefab.radius)
+                    if (Vector3.Distance(transform.position, newPos) < 2f * prefab.radius)
                     {
-                        newPos.Set(-pos0.x, -pos0.y, pos0.z);
+                        newPos.Set(-transform.position.x, -transform.position.y, transform.position.z);
                     }
 
                     clone = Instantiate(prefab, newPos, Quaternion.identity) as BlackCircleZoneCanInvPos;
@@ -160,11 +158,9 @@ public class BlackCircleZoneCanInvPos : GameZone
                     break;
                 case SpawnState.POS_RND_NO_MOVE:
 
-                    Vector3 pos00 = this.transform.position;
-                    Vector3 pos11 = newPos;
-                    if (Vector3.Distance(pos00, pos11) < 2f * prefab.radius)
+                    if (Vector3.Distance(transform.position, newPos) < 2f * prefab.radius)
                     {
-                        newPos.Set(-pos00.x, -pos00.y, pos00.z);
+                        newPos.Set(-transform.position.x, -transform.position.y, transform.position.z);
                     }
 
                     clone = Instantiate(prefab, newPos, Quaternion.identity) as BlackCircleZoneCanInvPos;
@@ -172,11 +168,9 @@ public class BlackCircleZoneCanInvPos : GameZone
                     break;
                 case SpawnState.POS_RND_MOVE_RND: 
 
-                    Vector3 pos000 = this.transform.position;
-                    Vector3 pos111 = newPos;
-                    if (Vector3.Distance(pos000, pos111) < 2f * prefab.radius)
+                    if (Vector3.Distance(transform.position, newPos) < 2f * prefab.radius)
                     {
-                        newPos.Set(-pos000.x, -pos000.y, pos000.z);
+                        newPos.Set(-transform.position.x, -transform.position.y, transform.position.z);
                     }
 
                     clone = Instantiate(prefab, newPos, Quaternion.identity) as BlackCircleZoneCanInvPos;

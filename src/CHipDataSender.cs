@@ -131,8 +131,7 @@ public class CHipDataSender : MonoBehaviour
     //get  focus information
     void OnApplicationPause(bool focusStatus)
     {
-        System.DateTime dt2 = DateTime.Now;
-        System.TimeSpan span2 = dt2 - dt;
+        TimeSpan span2 = DateTime.Now - dt;
 
         if (isShareCheck)
         {

@@ -52,7 +52,7 @@ public class DataSender : MonoBehaviour
         Destroy(gScreen);
         string fileName = ScreenShotName();
 
-        System.IO.File.WriteAllBytes(fileName, _bytes);
+        File.WriteAllBytes(fileName, _bytes);
 
 #if UNITY_ANDROID
         AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");

@@ -20,9 +20,7 @@ internal class InAppAndroidCommunication : InAppServerCommunication
 
     private InAppProduct[] LoadPlaceholderProducts()
     {
-        List<GoogleProductTemplate> _products = AndroidInAppPurchaseManager.Client.Inventory.Products;
-
-        return ParseProducts(_products);
+        return ParseProducts(AndroidInAppPurchaseManager.Client.Inventory.Products);
     }
 
     private void OnProductPurchaseFinished(BillingResult iResult)
@@ -197,7 +195,6 @@ internal class InAppAndroidCommunication : InAppServerCommunication
             _inAppProduct.currencySymbol = _currencySymbol;
         }
 
-        string _productId = iProductTemplate.SKU;
         _inAppProduct.inAppType = InAppProduct.InAppType.LevelSkip;
 
         return _inAppProduct;

@@ -25,8 +25,7 @@ public class LevelInfo : MonoBehaviour {
 		ID.text=string.Empty+id;
 		Name.text=level.lvlName;
 		// taskType indexes Level.tasks, and the chosen template's {0} receives level.limit.
-		string _task=Level.tasks[(int)level.taskType];
-		Task.text=string.Format(_task,level.limit);
+		Task.text=string.Format(Level.tasks[(int)level.taskType],level.limit);
 
 
 		// Semicolons in the explanation become line breaks.

@@ -17,8 +17,7 @@ public class LocalText : Text {
 			isLocalCheck = true;
 			if (Singleton<LocalizationController>.Instance != null) {
 
-				string _text = Singleton<LocalizationController>.Instance.GetStr (text);
-				base.text = _text;
+				base.text = Singleton<LocalizationController>.Instance.GetStr (text);
 			}
 		}
 	} 

@@ -19,8 +19,7 @@ public class LocalTextWrap : MonoBehaviour {
 			isLocalCheck = true;
 			if (Singleton<LocalizationController>.Instance != null) {
 				 
-				string _text = Singleton<LocalizationController>.Instance.GetStr (textComponent.text);
-				textComponent.text = _text;
+				textComponent.text = Singleton<LocalizationController>.Instance.GetStr (textComponent.text);
 			}
 		}
 	} 

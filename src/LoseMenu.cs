@@ -257,9 +257,6 @@ public class LoseMenu : MonoBehaviour {
 	}
 
 	private void KillKitty() {
-		Vector2 pos;
-		pos.x = Screen.width / 2f;
-		pos.y = 130;
 		endKitty.RunDeath(AfterDeath, 1.75f);
 	}
 

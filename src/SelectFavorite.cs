@@ -87,10 +87,9 @@ public class SelectFavorite : MonoBehaviour
 					onlyBecoseText.text = text;
 					GetComponent<Animator>().SetTrigger("StupidText");
 					onlyBecoseText.transform.SetAsLastSibling();
-					string mtext = text;
 					// Lines fill textonlys from the end backward; unused upper slots are blanked
 					// first.
-					string[] monthsArray = mtext.Split(splitter, StringSplitOptions.RemoveEmptyEntries);
+					string[] monthsArray = text.Split(splitter, StringSplitOptions.RemoveEmptyEntries);
 					int startIndex = monthsArray.Length - 1;
 					for(int i = textonlys.Length - 1; i > startIndex; i--) {
 						textonlys[i].text = string.Empty;

@@ -37,8 +37,7 @@ public class TapController : Singleton<TapController> {
 		
 		float dist;
 		if (zmPlane.Raycast (ray, out dist)) {
-			Vector3 pos = ray.GetPoint (dist);
-			return pos;
+			return ray.GetPoint (dist);
 		}
 		// A ray parallel to the plane or pointing away from it yields the origin, which looks the
 		// same as a real tap there.

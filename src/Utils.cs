@@ -40,8 +40,7 @@ public class Utils {
 		int minutos = roundVall / 60;
 		int segundos = roundVall % 60;
 
-		string result = minutos + ":" + segundos.ToString("00");
-		return result;
+		return minutos + ":" + segundos.ToString("00");
 	}
 
 	public void SetFlag(ref int flag, int mask)

@@ -223,7 +223,7 @@ public class WinBadKarmaMenu : MonoBehaviour
     /// </summary>
     public void OnShare()
     {
-        dt = System.DateTime.Now;
+        dt = DateTime.Now;
         mShereWaitInFrames = 0;
         mShareOnNextUpdate = true;
         isStartShare = true;
@@ -257,7 +257,7 @@ public class WinBadKarmaMenu : MonoBehaviour
 
     public void OnRate()
     {
-        dt = System.DateTime.Now;
+        dt = DateTime.Now;
         Singleton<GUIController>.Instance.OnRate();
 
         isStartRate = true;
@@ -276,8 +276,7 @@ public class WinBadKarmaMenu : MonoBehaviour
     /// </summary>
     void OnApplicationPause(bool focusStatus)
     {
-        var dt2 = System.DateTime.Now;
-        var diff = dt2 - dt;
+        var diff = DateTime.Now - dt;
 
         if (isShareCheck && !focusStatus && diff.TotalSeconds > 0.1f)
         {
