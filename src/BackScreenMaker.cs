@@ -10,16 +10,16 @@ public class BackScreenMaker : BoundBack {
 		// visible world size. The position is restored below.
 		Camera.main.transform.position=Vector3.zero;
 
-		Vector3 ss = Camera.main.ScreenToWorldPoint (new Vector2 (Screen.width, Screen.height));
+		Vector3 rightTop = Camera.main.ScreenToWorldPoint (new Vector2 (Screen.width, Screen.height));
 		// Doubled to the full visible size. For example, an orthographic half-width of 5 gives 10;
 		// with default_size.x = 2 the x scale is 5.
-		Vector2 tt = 2 * ss;
+		Vector2 backSize = 2 * rightTop;
 
 												 
 		if (isYScale)
-			tmpScale.Set (tt.x / default_size.x, tt.y / default_size.y, 1);
+			tmpScale.Set (backSize.x / default_size.x, backSize.y / default_size.y, 1);
 		else
-			tmpScale.Set (tt.x / default_size.x, startScale.y, 1);
+			tmpScale.Set (backSize.x / default_size.x, startScale.y, 1);
 		transform.localScale = tmpScale;
 		Camera.main.transform.position=posCache;
 		// The texture tiles d times across, and its offset follows the camera x, so the background
@@ -28,9 +28,9 @@ public class BackScreenMaker : BoundBack {
 		_renderer3D.material.mainTextureScale=new Vector2(d,1);
 		_renderer3D.material.mainTextureOffset=new Vector2(posCache.x/startScale.x,0);
 
-		Vector3 poss = transform.position;
-		poss.x=posCache.x;
-		transform.position=poss;
+		Vector3 pos = transform.position;
+		pos.x=posCache.x;
+		transform.position=pos;
 	}
 	override protected void FirstReScale ()
 	{

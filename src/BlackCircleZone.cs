@@ -90,24 +90,24 @@ public class BlackCircleZone : GameZone
 
 	protected override GameZone Generate ()
 	{
-		// Pre-increment means the first call sees 1, so the _oldCounter == 0 branch runs only if
+		// Pre-increment means the first call sees 1, so the counter == 0 branch runs only if
 		// respawnCounter starts below zero.
-		int _oldCounter = ++respawnCounter;
+		int counter = ++respawnCounter;
 		prefab.gameObject.SetActive (false);
 		// A zone saved under this saveID and counter is reused instead of building a new one.
-		BlackCircleZone tmpZoneToClone = (BlackCircleZone)parentLvl.CheckForSavedZone (((BlackCircleZone)prefab).saveID, _oldCounter);
-		if (tmpZoneToClone == null) {
+		BlackCircleZone clone = (BlackCircleZone)parentLvl.CheckForSavedZone (((BlackCircleZone)prefab).saveID, counter);
+		if (clone == null) {
 			
 			Vector3 rndPoint = parentLvl.GetRndInZoneBound (prefab.radius);
 			Vector3[] startPoses = prefab.ReSpawnStartPos;
 			Vector3[] endPoses = prefab.ReSpawnEndPos;
 			uniqueIDCounter++;
 
-			if (_oldCounter == 0) {
+			if (counter == 0) {
 				if (prefab.isRespawn) {
-						tmpZoneToClone = Instantiate(prefab) as BlackCircleZone;
+						clone = Instantiate(prefab) as BlackCircleZone;
 				}else{
-					tmpZoneToClone = this;
+					clone = this;
 				}
 
 				if (!prefab.isRespawn || prefab.isStartAsRspawn) {
@@ -115,22 +115,22 @@ public class BlackCircleZone : GameZone
 					case SpawnState.POS_MOVE:
 						break;
 					case SpawnState.POS_NO_MOVE:
-						tmpZoneToClone.dtsPoint = tmpZoneToClone.transform.position;
+						clone.dtsPoint = clone.transform.position;
 						break;
 					case SpawnState.POS_RND_MOVE:
-						tmpZoneToClone.dtsPoint = rndPoint;
+						clone.dtsPoint = rndPoint;
 						break;
 					case SpawnState.POS_RND_NO_MOVE:
-						tmpZoneToClone.transform.position = rndPoint;
-						tmpZoneToClone.dtsPoint = tmpZoneToClone.transform.position;
+						clone.transform.position = rndPoint;
+						clone.dtsPoint = clone.transform.position;
 						break;
 					case SpawnState.POS_RND_MOVE_RND:
-						tmpZoneToClone.transform.position = rndPoint;
-						tmpZoneToClone.dtsPoint = parentLvl.GetRndInZoneBound (prefab.radius);
+						clone.transform.position = rndPoint;
+						clone.dtsPoint = parentLvl.GetRndInZoneBound (prefab.radius);
 						break;
 					}
 
-					tmpZoneToClone.respawnDelay = firstShowDelay;
+					clone.respawnDelay = firstShowDelay;
 				}
 			
 			} else {
@@ -138,17 +138,17 @@ public class BlackCircleZone : GameZone
 				case SpawnState.POS_MOVE:
 					// Spawn points cycle by counter, e.g. counter 5 with 3 start points picks
 					// index 2; an empty startPoses array throws here.
-					int tmpIndx1 = _oldCounter % startPoses.Length;
-					tmpZoneToClone = Instantiate (prefab, startPoses [tmpIndx1], Quaternion.identity) as BlackCircleZone;
+					int tmpIndx1 = counter % startPoses.Length;
+					clone = Instantiate (prefab, startPoses [tmpIndx1], Quaternion.identity) as BlackCircleZone;
 					if (endPoses.Length != 0) {
-						int tmpIndx2 = _oldCounter % endPoses.Length;
-						tmpZoneToClone.dtsPoint = endPoses [tmpIndx2];
+						int tmpIndx2 = counter % endPoses.Length;
+						clone.dtsPoint = endPoses [tmpIndx2];
 					}
 					break;
 				case SpawnState.POS_NO_MOVE:
-					_oldCounter = _oldCounter % startPoses.Length;
-					tmpZoneToClone = Instantiate (prefab, startPoses [_oldCounter], Quaternion.identity) as BlackCircleZone;
-					tmpZoneToClone.dtsPoint = tmpZoneToClone.transform.position;
+					counter = counter % startPoses.Length;
+					clone = Instantiate (prefab, startPoses [counter], Quaternion.identity) as BlackCircleZone;
+					clone.dtsPoint = clone.transform.position;
 					break;
 				case SpawnState.POS_RND_MOVE:
 					// Up to five tries to pick a point at least two radii from the current zone.
@@ -159,11 +159,11 @@ public class BlackCircleZone : GameZone
 							break;
 					}
 
-					tmpZoneToClone = Instantiate (prefab, rndPoint, Quaternion.identity) as BlackCircleZone;
+					clone = Instantiate (prefab, rndPoint, Quaternion.identity) as BlackCircleZone;
 
 					if (endPoses.Length != 0) {
-						_oldCounter = _oldCounter % endPoses.Length;
-						tmpZoneToClone.dtsPoint = endPoses[_oldCounter];
+						counter = counter % endPoses.Length;
+						clone.dtsPoint = endPoses[counter];
 					}
 					break;
 				case SpawnState.POS_RND_NO_MOVE:
@@ -173,8 +173,8 @@ public class BlackCircleZone : GameZone
 						else
 							break;
 					}
-					tmpZoneToClone = Instantiate (prefab, rndPoint, Quaternion.identity) as BlackCircleZone;
-					tmpZoneToClone.dtsPoint = tmpZoneToClone.transform.position;
+					clone = Instantiate (prefab, rndPoint, Quaternion.identity) as BlackCircleZone;
+					clone.dtsPoint = clone.transform.position;
 					break;
 				case SpawnState.POS_RND_MOVE_RND:
 					for (int i = 0; i < 5; i++) {
@@ -183,29 +183,29 @@ public class BlackCircleZone : GameZone
 						else
 							break;
 					}
-					tmpZoneToClone = Instantiate (prefab, rndPoint, Quaternion.identity) as BlackCircleZone;
-					tmpZoneToClone.dtsPoint = parentLvl.GetRndInZoneBound (prefab.radius);
+					clone = Instantiate (prefab, rndPoint, Quaternion.identity) as BlackCircleZone;
+					clone.dtsPoint = parentLvl.GetRndInZoneBound (prefab.radius);
 					break;
 				}
 				// Clones take tryToBorn from the prefab rather than from this instance, which may
 				// have cleared it.
-				tmpZoneToClone.tryToBorn = ((BlackCircleZone)prefab).tryToBorn;
+				clone.tryToBorn = ((BlackCircleZone)prefab).tryToBorn;
 			}
-			parentLvl.SafeForSavedZone (tmpZoneToClone.saveID, tmpZoneToClone);
+			parentLvl.SafeForSavedZone (clone.saveID, clone);
 		}
-		tmpZoneToClone.name = prefab.name + uniqueIDCounter;
+		clone.name = prefab.name + uniqueIDCounter;
 
-		tmpZoneToClone.gameObject.SetActive (true);
+		clone.gameObject.SetActive (true);
 
 		// A zone that is being born starts at radius 0 and grows toward the prefab radius.
-		if (tmpZoneToClone.tryToBorn) {
-			tmpZoneToClone.nextRadius = prefab.radius;
-			tmpZoneToClone.radius = 0;
+		if (clone.tryToBorn) {
+			clone.nextRadius = prefab.radius;
+			clone.radius = 0;
 		}
 
-		tmpZoneToClone.transform.SetParent (parentLvl.transform);
-		tmpZoneToClone.SetPrefab (prefab, parentLvl, respawnCounter);
-		return tmpZoneToClone;
+		clone.transform.SetParent (parentLvl.transform);
+		clone.SetPrefab (prefab, parentLvl, respawnCounter);
+		return clone;
 	}
 
 	public override void SpawnClone ()

@@ -21,10 +21,10 @@ public class BoundBack : MonoBehaviour
 		isFirstRescale = true;
 		var mainCameraPos = Camera.main.transform.position;
 		Camera.main.transform.position = Vector3.zero;
-		var leftTop = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height - bannerSize / 2));
+		var rightTop = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height - bannerSize / 2));
 		// The corner is taken relative to the origin, so doubling it gives the full width and the
 		// height above the banner.
-		var backSize = 2*leftTop;
+		var backSize = 2*rightTop;
 		// Divide by the unscaled sprite size so the scale maps it onto that area: a 2-unit sprite
 		// on a 10-unit screen gets scale 5.
 		tmpScale.Set(backSize.x / default_size.x, backSize.y / default_size.y, 1);

@@ -69,14 +69,14 @@ public class GUIController : Singleton<GUIController>
     /// </summary>
     public void OnRate()
     {
-        AndroidJavaClass uri = new AndroidJavaClass("android.net.Uri");
-        AndroidJavaObject oURL = uri.CallStatic<AndroidJavaObject>("parse", "market://details?id=com.torritix.dontplaythatgame");
+        AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
+        AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "market://details?id=com.torritix.dontplaythatgame");
 
-        AndroidJavaClass intentObject = new AndroidJavaClass("android.content.Intent");
+        AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
         AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent");
 
-        intent.Call<AndroidJavaObject>("setAction", intentObject.GetStatic<string>("ACTION_VIEW"));
-        intent.Call<AndroidJavaObject>("setData", oURL);
+        intent.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_VIEW"));
+        intent.Call<AndroidJavaObject>("setData", uriObject);
         AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
         currentActivity.Call("startActivity", intent);

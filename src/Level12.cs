@@ -108,10 +108,10 @@ public class Level12 : Level {
 	public override bool CheckZoneForWin (GameZone zone)
 	{
 		if (winPlane != null) {
-			JumpBuildBlock buff = (JumpBuildBlock)zone;
-			if (buff.transform.position.y >= winPlane.transform.position.y) {
+			JumpBuildBlock block = (JumpBuildBlock)zone;
+			if (block.transform.position.y >= winPlane.transform.position.y) {
 				// A block counts for the win only once it has nearly settled above the win plane.
-				if (buff.GetRigidbody2D ().velocity.magnitude < 1) {
+				if (block.GetRigidbody2D ().velocity.magnitude < 1) {
 					WinGame ();
 					return true;
 				}
@@ -140,31 +140,31 @@ public class Level12 : Level {
 		if (Input.GetMouseButtonDown (0)) {
 			if (!isTapped) {
 				isTapped = true;
-				var block = Singleton<TapController>.Instance.GetHitZoneBlack ();
+				var zone = Singleton<TapController>.Instance.GetHitZoneBlack ();
 
 				// Missing taps go to the nearest zone within a squared distance of 215, about 14.7
 				// units, ignoring z.
-				if (block == null) {// Это для того чтобы упростить попадание на биг клик при попадании лепешкой
-					float minVal = Mathf.Infinity;
-					Transform buffTransform = null;
+				if (zone == null) {// Это для того чтобы упростить попадание на биг клик при попадании лепешкой
+					float closest = Mathf.Infinity;
+					Transform hoveredZone = null;
 					Vector3 touchPos = Singleton<TapController>.Instance.GetTapInSceneCoord ();
 					foreach (Transform zoneTr in zoneHolder) {
-						var dst = (Vector2)(zoneTr.position - touchPos);
-						var buff = dst.sqrMagnitude;
-						if (buff < minVal) {
-							minVal = buff;
-							buffTransform = zoneTr;
+						var offset = (Vector2)(zoneTr.position - touchPos);
+						var sqrMagn = offset.sqrMagnitude;
+						if (sqrMagn < closest) {
+							closest = sqrMagn;
+							hoveredZone = zoneTr;
 						}
 					}
-					if (minVal < 215) {
-						block = buffTransform.GetComponent<GameZone>();
+					if (closest < 215) {
+						zone = hoveredZone.GetComponent<GameZone>();
 					}
 				}
 
-				if (block != null) {
-					JumpBuildBlock zone = block.GetComponent<JumpBuildBlock>();
-					if (zone != null) {
-						zone.MakeJump();
+				if (zone != null) {
+					JumpBuildBlock block = zone.GetComponent<JumpBuildBlock>();
+					if (block != null) {
+						block.MakeJump();
 					}
 				}	
 			}

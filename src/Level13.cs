@@ -168,7 +168,7 @@ public class Level13 : Level
 
 		// Tracks the highest y among blocks whose IsJump is true. With none of them, it stays at
 		// the start value of -101.
-		float lowerY = -101;
+		float highestY = -101;
 		foreach (GameZone zone in this.gameZones)
 		{
             JumpBuildBlock block = (JumpBuildBlock)zone;
@@ -176,15 +176,15 @@ public class Level13 : Level
             if (block.IsJump())
             {
                 float zoneY = zone.GetTmpPos().y;
-                if (zoneY >= lowerY)
+                if (zoneY >= highestY)
                 {
-                    lowerY = zoneY;
+                    highestY = zoneY;
                 }
             }
 		}
 
         // This fires once that highest block is at or below the bottom edge of the camera view.
-        if (lowerY <= camPos.y - cam.orthographicSize)
+        if (highestY <= camPos.y - cam.orthographicSize)
 		{
 			if (this.winTimer >= winTime)
 			{

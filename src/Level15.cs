@@ -127,8 +127,8 @@ public class Level15 : Level
                     foreach (Transform t in this.zoneHolder)
                     {
                         // Converting to Vector2 drops z, so only the planar distance counts.
-                        Vector2 v2dSquared = t.position - tapInWorldCoords;
-                        float sqrMagn = v2dSquared.sqrMagnitude;
+                        Vector2 offset = t.position - tapInWorldCoords;
+                        float sqrMagn = offset.sqrMagnitude;
 
                         if (sqrMagn < closest)
                         {

@@ -56,11 +56,11 @@ public class Level5 : Level
 		}
 
 		// The copy is parented under tmpSafedZone so that ClearSavedZone can destroy it.
-		BlackCircleZone block = Instantiate (nextZone);
-		block.transform.SetParent (Singleton<GameController>.Instance.tmpSafedZone.transform);
+		BlackCircleZone copy = Instantiate (nextZone);
+		copy.transform.SetParent (Singleton<GameController>.Instance.tmpSafedZone.transform);
 		// The static counter keeps the names unique across every save.
-		block.name = "tmpZone" + (++IDtmp);
-		tmpZones.Add (block);
+		copy.name = "tmpZone" + (++IDtmp);
+		tmpZones.Add (copy);
 	}
 	
 	public override void ClearSavedZone()

@@ -108,10 +108,10 @@ public class Level6 : Level
 				scoreShift += t;
 			}
 		}
-		int tt = progress.GetValue() + scoreShift;
+		int shownScore = progress.GetValue() + scoreShift;
 		// The first time the shown score would reach or pass limit, it is pinned to exactly limit,
 		// once only. Later shifts can move it away again.
-		if(!firstLimmitShow && tt >= limit)
+		if(!firstLimmitShow && shownScore >= limit)
 		{
 			scoreShift = limit - progress.GetValue();
 			firstLimmitShow = true;

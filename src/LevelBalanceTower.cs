@@ -169,17 +169,17 @@ public class LevelBalanceTower : Level
 
 			// Finds the highest top edge among all zones. Loss means even that top edge is below
 			// winPlane.
-			float lowesZone = -100;
+			float highestTop = -100;
 			foreach (GameZone zone in this.gameZones)
 			{
-				float zTest = zone.GetTmpPos().y + zone.GetBound().size.y / 2;
-				if (zTest >= lowesZone)
+				float zoneTop = zone.GetTmpPos().y + zone.GetBound().size.y / 2;
+				if (zoneTop >= highestTop)
 				{
-					lowesZone = zTest;
+					highestTop = zoneTop;
 				}
 			}
 	
-			if (lowesZone < winPlane.transform.position.y)
+			if (highestTop < winPlane.transform.position.y)
 			{
 				LoseGame();
 			}

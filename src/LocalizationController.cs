@@ -18,7 +18,7 @@ public class LocalizationController : Singleton<LocalizationController>
         Singleton<PlayerInfo>.Instance.DeSerialize();
 
         int loadedLines = 0;
-        MoveFileTopresistPath();
+        ReadLocalizationFile();
         // Each line is key=value, with " = " also accepted. Lines under 3 characters or starting
         // with // are skipped, and a literal \n in a value becomes a newline. "title = A\nB" gives
         // key "title" and a two-line value.
@@ -80,7 +80,7 @@ public class LocalizationController : Singleton<LocalizationController>
 			fileLocals = File.ReadAllText( filePath );
 	}
 
-    void MoveFileTopresistPath()
+    void ReadLocalizationFile()
     {
         SystemLanguage appLanguage = Application.systemLanguage;
 		string localizationFilePath = Path.Combine( Application.streamingAssetsPath, "Localization/Localization_" + appLanguage + ".txt" );

@@ -143,7 +143,7 @@ public class LoseMenu : MonoBehaviour {
 			if(countdownToAdLounch <= 0) {
 				countdownToAdLounch = GameController.Instance.commercialPeriod;
 				Debug.Log("New Count = " + countdownToAdLounch);
-				Action<bool> callback = (bool iRvWatched) =>
+				Action<bool> callback = (bool iClicked) =>
 				{
 					resetAnimator = true;
 				};

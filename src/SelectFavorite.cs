@@ -89,14 +89,14 @@ public class SelectFavorite : MonoBehaviour
 					onlyBecoseText.transform.SetAsLastSibling();
 					// Lines fill textonlys from the end backward; unused upper slots are blanked
 					// first.
-					string[] monthsArray = text.Split(splitter, StringSplitOptions.RemoveEmptyEntries);
-					int startIndex = monthsArray.Length - 1;
+					string[] lines = text.Split(splitter, StringSplitOptions.RemoveEmptyEntries);
+					int startIndex = lines.Length - 1;
 					for(int i = textonlys.Length - 1; i > startIndex; i--) {
 						textonlys[i].text = string.Empty;
 					}
 
-					for(int i = monthsArray.Length - 1; i >= 0 ; i--) {
-						textonlys[startIndex--].text = LocalizationController.Instance.GetStr(monthsArray[i]);
+					for(int i = lines.Length - 1; i >= 0 ; i--) {
+						textonlys[startIndex--].text = LocalizationController.Instance.GetStr(lines[i]);
 					}
 				} else {
 					ToGameMenu();

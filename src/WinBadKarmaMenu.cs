@@ -149,13 +149,13 @@ public class WinBadKarmaMenu : MonoBehaviour
             BadKarmaHolder.SetActive(true);
         }
 
-        // Only the first goup holders are shown. With 3 lost and 5 holders, holders 0-2 are active
-        // and 3-4 hidden; zero or less hides all.
+        // Only the first deadCount holders are shown. With 3 lost and 5 holders, holders 0-2 are
+        // active and 3-4 hidden; zero or less hides all.
         var enableCount = 0;
-        var goup = Singleton<PlayerInfo>.Instance.currentFaforite.GetValue();
+        var deadCount = Singleton<PlayerInfo>.Instance.currentFaforite.GetValue();
         foreach (var favorite in favorites)
         {
-            favorite.gameObject.SetActive((++enableCount) <= goup);
+            favorite.gameObject.SetActive((++enableCount) <= deadCount);
         }
 
         Singleton<PlayerInfo>.Instance.Serrialize();
