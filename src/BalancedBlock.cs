@@ -15,7 +15,7 @@ public class BalancedBlock : GameZone
 	public delegate void JumpCallback();
 	public JumpCallback _jumpCallback;
 
-	protected Color tmpColor = new Color(1, 1, 1, 1);
+	protected Color tmpColor = Color.white;
 	protected float maxSize = 10;
 
 	public bool canUnJoint;
@@ -48,7 +48,7 @@ public class BalancedBlock : GameZone
 	{
 		Vector2 tmpPhys = _renderer.bounds.size;
 		maxSize = Mathf.Max (tmpPhys.x, tmpPhys.y);
-		tmpColor = new Color(1, 1, 1, 1);
+		tmpColor = Color.white;
 		_jumpCallback = null;
 		// Overrides the bounds-based size just computed, so after Generate maxSize is always 10.
 		maxSize = 10;

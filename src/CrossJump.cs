@@ -29,8 +29,8 @@ public class CrossJump : MonoBehaviour
             return;
         }
 
-        // Touching anything on physics layer 9 during play ends the round.
-        if (coll.gameObject.layer == 9)
+        // Touching anything on the White layer during play ends the round.
+        if (coll.gameObject.layer == LayerMask.NameToLayer("White"))
         {
             if (GameController.Instance.currentLevel != null)
             {

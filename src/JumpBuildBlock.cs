@@ -20,7 +20,7 @@ public class JumpBuildBlock : GameZone {
 	public JumpCallback _jumpCallback;
 	protected bool isSpawn;
 	
-	protected Color tmpColor = new Color(1f, 1f, 1f, 1f);
+	protected Color tmpColor = Color.white;
 
 	public static Color jumpColor = Color.red;
 	
@@ -63,7 +63,7 @@ public class JumpBuildBlock : GameZone {
 		jumpDirect = 0;
 		nextAngle = 0f;
 		colorToNormalTime = 0f;
-		tmpColor = new Color(1f, 1f, 1f, 1f);
+		tmpColor = Color.white;
 		_jumpCallback = null;
 		// Overrides the bounds-based value computed just above, so a respawned block always uses
 		// 10.

@@ -20,7 +20,7 @@ public class JumpBuildBlockDestroy : GameZone {
 	public JumpCallback _jumpCallback;
 	protected bool isSpawn;
 	
-	protected Color tmpColor = new Color(1f, 1f, 1f, 1f);
+	protected Color tmpColor = Color.white;
 
 	public static Color jumpColor = Color.red;
 	public static Color noJumpColor = new Color(0.3882353f, 0.69803923f, 1f, 255f);
@@ -66,7 +66,7 @@ public class JumpBuildBlockDestroy : GameZone {
 		jumpDirect = 0;
 		nextAngle = 0f;
 		colorToNormalTime = 0f;
-		tmpColor = new Color(1f, 1f, 1f, 1f);
+		tmpColor = Color.white;
 		_jumpCallback = null;
 		maxSize = 10f;
 		

@@ -131,7 +131,7 @@ public class LevelBalanceTower : Level
         this.Invoke("MakeWind", windDelay);
     }
 
-    protected Vector2 tmpWindForce = new Vector2(0, 0);
+    protected Vector2 tmpWindForce = Vector2.zero;
     #region Update
     void Update()
     {

@@ -137,7 +137,7 @@ public class LevelMoveTower : Level
         this.Invoke("MakeWind", windDelay);
     }
     
-    protected Vector2 tmpWindForce = new Vector2(0, 0);
+    protected Vector2 tmpWindForce = Vector2.zero;
     #region Update
     void Update()
     {

@@ -11,7 +11,7 @@ public class Score : GameZone {
 	private Level lvl;
 	
 	void Start () {
-		transform.localScale = new Vector3(1,1,1);
+		transform.localScale = Vector3.one;
 		// Cached at Start, so Update reads the score from the level that existed then.
 		lvl = Singleton<GameController>.Instance.currentLevel;
 		scoreText.text = string.Empty;

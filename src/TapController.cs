@@ -7,7 +7,7 @@ public class TapController : Singleton<TapController> {
 	/// The z = 0 plane facing the camera; taps are projected onto it to get scene coordinates.
 	/// </summary>
 	Plane zmPlane = new Plane (Vector3.back, Vector3.zero);
-	Vector3 planeMousePoint = new Vector3(0,0,0);
+	Vector3 planeMousePoint = Vector3.zero;
 	public override void AfterInitInstance(){
 	}
 	// Use this for initialization
@@ -41,7 +41,7 @@ public class TapController : Singleton<TapController> {
 		}
 		// A ray parallel to the plane or pointing away from it yields the origin, which looks the
 		// same as a real tap there.
-		return new Vector3 (0, 0, 0);
+		return Vector3.zero;
 	}
 	public GameZone GetHitZoneWhite(){
 		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);

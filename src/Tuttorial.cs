@@ -14,7 +14,7 @@ public class Tuttorial : GameZone {
 	}
 	
 	void Start () {		
-		transform.localScale = new Vector3(1,1,1);
+		transform.localScale = Vector3.one;
 		
 		Level lvl = Singleton<GameController>.Instance.currentLevel;
 		if(lvl != null) {

@@ -62,10 +62,10 @@ public class WinBadKarmaMenu : MonoBehaviour
         isStartShare = false;
         isShareCheck = false;
 
-        // The rate button is offered only to players who have not rated and are at level 4 or
-        // higher. The next button then mirrors its x so the pair sits symmetric; otherwise it is
+        // The rate button is offered only to players who have not rated and are at minLvlToShowRate
+        // or higher. The next button then mirrors its x so the pair sits symmetric; otherwise it is
         // centred.
-        if (Singleton<PlayerInfo>.Instance.isRate == false && Singleton<PlayerInfo>.Instance.lvl.GetValue() >= 4)
+        if (Singleton<PlayerInfo>.Instance.isRate == false && Singleton<PlayerInfo>.Instance.lvl.GetValue() >= Singleton<PlayerInfo>.Instance.minLvlToShowRate)
         {
             rateBtn.gameObject.SetActive(true);
             var pos = nextGoodBtn.transform.localPosition;
