@@ -68,11 +68,11 @@ public class ComplitedMenu : MonoBehaviour {
 		}
 
 		totalKill.text=string.Empty+Singleton<PlayerInfo>.Instance.totalStatistic.totalKill;
-		totalTime.text=string.Empty+Utils.floatToStringSecondTime(totTime);
+		totalTime.text=Utils.floatToStringSecondTime(totTime);
 		hardestlvl.text=string.Empty+hardLevId;
-		hardestlvlTime.text=string.Empty+Utils.floatToStringSecondTime(hardLevTime);
+		hardestlvlTime.text=Utils.floatToStringSecondTime(hardLevTime);
 		simplestLvl.text=string.Empty+simpleLevId;
-		simplestLvlTime.text=string.Empty+Utils.floatToStringSecondTime(simpleLevTime);
+		simplestLvlTime.text=Utils.floatToStringSecondTime(simpleLevTime);
 
 
 		Singleton<GUIController>.Instance.SetComplitedMenuActive ();
